@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using System;
+using System.ComponentModel;
+
+
+/// <summary>
+/// ImagePath holds an ImageSource, not a file path.
+/// </summary>
+public class CarouslView
+{
+    public string Title { get; set; }
+    public ImageSource ImagePath { get; set; }
+    public String Description { get; set; }
+}

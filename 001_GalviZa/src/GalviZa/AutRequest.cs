@@ -1,0 +1,13 @@
+using System.Net.Http.Headers;
+using System.Net.Http;
+
+namespace GalviZa
+{
+   public class AutRequest
+    {
+        public string UserID { get; set; } = "";
+        public string AuthCode { get; set; } = "";
+        public bool AuthTye { get; set; }
+
+    }
+}

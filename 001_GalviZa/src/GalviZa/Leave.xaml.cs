@@ -1,0 +1,20 @@
+using Newtonsoft.Json;
+using System.Net.Http;
+using GalviZa.DAL;
+using GalviZa.Model;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GalviZa
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Leave : ContentPage
+    {
+        public Leave()
+        {
+            // Builds the XAML controls; rbLeave_Skip stays null until this runs.
+            InitializeComponent();
+        }
+    }
+}

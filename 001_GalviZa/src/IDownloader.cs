@@ -1,0 +1,8 @@
+using System;
+using System.Threading.Tasks;
+
+public interface IDownloader
+{
+    Task DownloadFile(string url, string folder);
+    event EventHandler<DownloadEventArgs> OnFileDownloaded;
+}
