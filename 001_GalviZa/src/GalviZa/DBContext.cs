@@ -9,6 +9,7 @@ namespace GalviZa
     public class QueryContext
     {
         public string sqlString { get; set; } = "";
+        public System.Collections.Generic.Dictionary<string, string> Parameters { get; set; }
     }
 
     public class QueryResult

@@ -8,7 +8,6 @@ using Rg.Plugins.Popup.Services;
 
 namespace GalviZa
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ExecutionPlan : ContentPage
     {
         /// <summary>
@@ -235,6 +234,9 @@ namespace GalviZa
             try
             {
                 InitializeComponent();
+                FarmerDetail.ItemTemplate = CreateExecutionPlanItemTemplate();
+                FranchiseeDetail.ItemTemplate = CreateFranchiseeItemTemplate();
+                FOFMDetail.ItemTemplate = CreateFOFMItemTemplate();
 
                 this.Appearing += CP_Appearing;
             }

@@ -10,67 +10,6 @@ namespace GalviZa
     public partial class ExecutionPlan : ContentPage
     {
         /// <summary>
-        /// Runs the XAML load by hand and then binds every named element to its field, so each
-        /// field is set only after this method returns; any handler that touches a field before
-        /// this call sees null.
-        /// </summary>
-        private void __InitComponentRuntime()
-        {
-            // Must come before every FindByName call below, because the name scope those calls
-            // search exists only once the XAML has been loaded into this page.
-            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(global::GalviZa.ExecutionPlan));
-            // Each lookup uses the x:Name string from the XAML and casts to the stated type; a
-            // renamed or retyped element in the XAML leaves the field null or fails the cast here,
-            // not at compile time.
-            ExecutionPlanInput = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "ExecutionPlanInput");
-            pkrMeetinType = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomPicker>(this, "pkrMeetinType");
-            pkrRegion = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomPicker>(this, "pkrRegion");
-            pkrZone = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomPicker>(this, "pkrZone");
-            pkrTerritory = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomPicker>(this, "pkrTerritory");
-            pkrOrganizer = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomPicker>(this, "pkrOrganizer");
-            ExecutionDate = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomDatePicker>(this, "ExecutionDate");
-            pkrFarmer = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomPicker>(this, "pkrFarmer");
-            ExecutionTime = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomTimePicker>(this, "ExecutionTime");
-            Venu = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "Venu");
-            Remarks = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "Remarks");
-            pkrSupervisor = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomPicker>(this, "pkrSupervisor");
-            grdHostFarmer = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "grdHostFarmer");
-            HostFarmerName = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "HostFarmerName");
-            HostFarmerCNIC = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "HostFarmerCNIC");
-            HostFarmerPhone = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "HostFarmerPhone");
-            grdFOFM = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "grdFOFM");
-            pkrFOFM = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomPicker>(this, "pkrFOFM");
-            FOFMDetail = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.ListView>(this, "FOFMDetail");
-            grdFranchisee = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "grdFranchisee");
-            pkrFranchisee = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomPicker>(this, "pkrFranchisee");
-            FranchiseeDetail = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.ListView>(this, "FranchiseeDetail");
-            grdFarmer = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "grdFarmer");
-            grdFarmerDetail = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "grdFarmerDetail");
-            FarmerName = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "FarmerName");
-            FarmerCNIC = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "FarmerCNIC");
-            FarmerPhone = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "FarmerPhone");
-            FarmerInviteBy = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "FarmerInviteBy");
-            OwnedAcreage = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "OwnedAcreage");
-            LeasedAcreage = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "LeasedAcreage");
-            FarmerDetail = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.ListView>(this, "FarmerDetail");
-            FarmerCount = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "FarmerCount");
-            ProblemDetail = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "ProblemDetail");
-            FASQuestionnaire = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "FASQuestionnaire");
-            pkrCrop = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomPicker>(this, "pkrCrop");
-            grdCropName = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.Grid>(this, "grdCropName");
-            CropName = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "CropName");
-            CropAge = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "CropAge");
-            CropIssue = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "CropIssue");
-            CropIssueSolution = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "CropIssueSolution");
-            FirstCompany = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "FirstCompany");
-            FirstProduct = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomEntry>(this, "FirstProduct");
-            rbProductResult = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Plugin.InputKit.Shared.Controls.RadioButtonGroupView>(this, "rbProductResult");
-            rbFarmerFB = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Plugin.InputKit.Shared.Controls.RadioButtonGroupView>(this, "rbFarmerFB");
-            NextScheduleDate = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomDatePicker>(this, "NextScheduleDate");
-            NextScheduleTime = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::GalviZa.CustomControls.CustomTimePicker>(this, "NextScheduleTime");
-        }
-
-        /// <summary>
         /// Builds the row template for the FOFM list in code; the factory runs once per created
         /// cell, so every row gets its own grid, labels and button.
         /// </summary>

@@ -1,7 +1,4 @@
 using Rg.Plugins.Popup.Services;
-using GalviZa.BaseClasses;
-using GalviZa.Custom_Messages;
-using GalviZa.FieldActivity;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -9,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GalviZa
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ExecutionPlan : ContentPage
     {
         /// <summary>

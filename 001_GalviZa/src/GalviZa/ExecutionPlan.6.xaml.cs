@@ -1,4 +1,3 @@
-using Plugin.InputKit.Shared.Helpers;
 using System;
 using System.Data;
 
@@ -13,32 +12,8 @@ using Rg.Plugins.Popup.Extensions;
 
 namespace GalviZa
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ExecutionPlan : ContentPage
     {
-        public ExecutionPlan()
-        {
-           
-#if __IOS__
-            Thread.CurrentThread.CurrentUICulture = CultureInfo.InstalledUICulture;
-#endif
-            InitializeComponent();
-            listView.ItemTemplate = CreateExecutionPlanItemTemplate();
-            entryIssuedBy.Text = GF.staffName;
-            entryIssuedDate.Text = DateTime.Now.Date.ToString("dd - MMM - yy");
-            listView.ItemsSource = dbDranelia.GetExPlanList().Select((r) => new {
-                FarmerName = r.FarmerName,
-                CNIC = r.CNIC,
-                InvitedBy = r.InvitedBy,
-                Mobile = r.Mobile,
-                OwnedAcreage = r.OwnedAcreage,
-                LeasedAcreage = r.LeasedAcreage,
-                DraneliaLocationCode = r.DraneliaLocationCode,
-                EntryID = r.EntryID
-            });
-            btnDone.IsEnabled = false;
-        }
-
         private DataTemplate CreateExecutionPlanItemTemplate()
         {
             return new DataTemplate(() =>
@@ -56,7 +31,7 @@ namespace GalviZa
                 }
 
                 string[] captions = { "Name", "CNIC", "Phone#", "Invited By", "Owned Acreage", "Leased Acreage" };
-                string[] fields = { "FarmerName", "CNIC", "Mobile", "InvitedBy", "OwnedAcreage", "LeasedAcreage" };
+                string[] fields = { "FarmerName", "CNIC", "Mobile", "InviteBy", "OwnedAcreage", "LeasedAcreage" };
 
                 for (int row = 0; row < captions.Length; row++)
                 {
@@ -129,111 +104,6 @@ namespace GalviZa
                     }
                 };
             });
-        }
-
-        private void btnAdd_Clicked(object sender, EventArgs e)
-        {
-            if (entryFarmerName.Text != null && entryFarmerName.Text.Trim().Length > 0)
-            {
-                if (GF.isValideCNIC(entryCNIC.Text?.Trim()))
-                {
-                    if (
-                        (entryOwnedAcreage.Text != null && entryOwnedAcreage.Text.Trim().Length > 0) ||
-                        (entryLeasedAcreage.Text != null && entryLeasedAcreage.Text.Trim().Length > 0)
-                        )
-                    {
-                        using (DataTable dt = dbDranelia.GetLocationCode())
-                        {
-                            if (dt.Rows.Count > 0)
-                            {
-                                bool recSaved = dbDranelia.SaveExPlan
-                                    (
-                                        entryFarmerName.Text?.Trim()
-                                        , entryCNIC.Text?.Trim()
-                                        , entryMobile.Text?.Trim()
-                                        , entryEntryInvitedBy.Text?.Trim()
-                                        , entryOwnedAcreage.Text?.Trim()
-                                        , entryLeasedAcreage.Text?.Trim()
-                                        , dt.Rows[0]["DraneliaLocationCode"].ToString()
-                                        , GF.staffName
-                                        , entryIssuedDate.Text
-                                    );
-
-                                if (recSaved)
-                                {
-                                    DependencyService.Get<IMessage>().ShortAlert("Execution Plan saved locally...");
-
-                                    ClearEntry();
-                                }
-                                else
-                                {
-                                    Message("Execution Plan creation failed");
-                                }
-                            }
-                        }
-                    }
-                    else
-                    {
-                        Message("Please enter owned or leased acreage");
-                        entryOwnedAcreage.Focus();
-                    }
-                }
-                else
-                {
-                    Message("Please enter valid CNIC");
-                    entryCNIC.Focus();
-                }
-                
-            }
-            else
-            {
-                Message("Please enter farmer name");
-                entryFarmerName.Focus();
-            }
-        }
-
-        public void ClearEntry()
-        {
-            entryFarmerName.Text = "";
-            entryCNIC.Text = "";
-            entryMobile.Text = "";
-            entryEntryInvitedBy.Text = "";
-            entryOwnedAcreage.Text = "";
-            entryLeasedAcreage.Text = "";
-        }
-
-        public void DeleteFarmer_Clicked(object sender, EventArgs e)
-        {
-            if (((Button)sender).CommandParameter != null)
-            {
-                if (dbDranelia.DeleteExPlan(((Button)sender).CommandParameter.ToString()))
-                {
-                    DependencyService.Get<IMessage>().ShortAlert("Record deleted locally...");
-
-                    listView.ItemsSource = dbDranelia.GetExPlanList().Select((r) => new {
-                        FarmerName = r.FarmerName,
-                        CNIC = r.CNIC,
-                        InvitedBy = r.InvitedBy,
-                        Mobile = r.Mobile,
-                        OwnedAcreage = r.OwnedAcreage,
-                        LeasedAcreage = r.LeasedAcreage,
-                        DraneliaLocationCode = r.DraneliaLocationCode,
-                        EntryID = r.EntryID
-                    });
-
-                    ClearEntry();
-                }
-                else
-                {
-                    Message("Record delete failed");
-                }
-            }
-        }
-
-        private void btnBack_Clicked(object sender, EventArgs e)
-        {
-            Navigation.PopAsync();
-            _ = this.Navigation.PopPopupAsync(true);
         }
     }
 }

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using GalviZa.CustomControls;
 using System.Net.NetworkInformation;
 using Xamarin.Essentials;
-using GalviZa.FieldActivity;
 
 namespace GalviZa
 {

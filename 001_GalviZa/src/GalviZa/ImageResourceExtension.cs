@@ -27,7 +27,7 @@ namespace GalviZa
 		{
 			// The resource name is matched by a case-insensitive suffix, and the first match wins.
 			// First throws when no resource matches.
-			return ImageSource.FromResource(typeof(ImageResourceExtension).GetTypeInfo().Assembly.GetManifestResourceNames().First(r => r.EndsWith(filenameWithExtension,StringComparison.OrdinalIgnoreCase)), null);
+			return ImageSource.FromResource(typeof(ImageResourceExtension).GetTypeInfo().Assembly.GetManifestResourceNames().First(r => r.EndsWith(filenameWithExtension,StringComparison.OrdinalIgnoreCase)), typeof(ImageResourceExtension).GetTypeInfo().Assembly);
 		}
 	}
 }

@@ -1,7 +1,5 @@
 using Newtonsoft.Json;
 using System.Net.Http;
-using GalviZa.DAL;
-using GalviZa.Model;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
