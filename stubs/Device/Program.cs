@@ -34,7 +34,8 @@ const string HELP = @"Commands:
 string storage = Environment.GetEnvironmentVariable("DEVICE_STORAGE");
 if (string.IsNullOrEmpty(storage))
     storage = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".galviza-phone");
-Directory.CreateDirectory(storage);
+// The app's own folder, which it asks for as SpecialFolder.Personal: Documents under HOME.
+Directory.CreateDirectory(Path.Combine(storage, "Documents"));
 Environment.SetEnvironmentVariable("HOME", storage);
 
 Looper.UncaughtException += ex =>
@@ -262,9 +263,10 @@ static string Screen()
         sb.AppendLine("== " + shell.GetType().Name + " | flyout: " + string.Join(" | ", shell.Items.Select(i => (i == shell.CurrentItem ? "*" : "") + i.Title)));
         if (shell.FlyoutHeader is Element header)
         {
-            sb.Append("   header:");
+            var lines = new StringBuilder();
             foreach (var e in Visible(header))
-                WriteElement(sb, e, null, " ");
+                WriteElement(lines, e, e is Image ? "picture" : null, "");
+            sb.AppendLine("   header: " + lines.ToString().Trim().Replace(Environment.NewLine, " | "));
         }
     }
     if (page != null)
