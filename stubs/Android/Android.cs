@@ -275,6 +275,11 @@ namespace Android.App
         /// </summary>
         public static void RunOnMainThread(Action action)
         {
+            if (Thread.CurrentThread == Looper.MainLooper.Thread)
+            {
+                action();
+                return;
+            }
             Exception error = null;
             using (var done = new ManualResetEventSlim())
             {

@@ -347,6 +347,7 @@ namespace Xamarin.Forms.Platform.Android
     /// </summary>
     public static class Platform
     {
+        static bool started;
         static readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
 
         /// <summary>
@@ -366,12 +367,17 @@ namespace Xamarin.Forms.Platform.Android
                 if (e.PropertyName == nameof(Application.MainPage))
                     Show(application.MainPage);
             };
-            PopupNavigation.Instance.Pushed += (sender, popup) =>
+            if (!started)
             {
-                Render(popup);
-                popup.SendAppearing();
-            };
-            PopupNavigation.Instance.Popped += (sender, popup) => popup.SendDisappearing();
+                started = true;
+                PopupNavigation.Instance.Pushed += (sender, popup) =>
+                {
+                    Render(popup);
+                    popup.SendAppearing();
+                };
+                PopupNavigation.Instance.Popped += (sender, popup) => popup.SendDisappearing();
+            }
+            CurrentPage = null;
             Show(application.MainPage);
         }
 
@@ -382,7 +388,12 @@ namespace Xamarin.Forms.Platform.Android
                 shell.PropertyChanged += (sender, e) =>
                 {
                     if (e.PropertyName == nameof(Shell.CurrentItem) && ((Shell)sender).CurrentItem != null)
-                        ShowPage(ShellPage((Shell)sender));
+                    {
+                        // Making the page may replace the main page (Logout does), and then that shows.
+                        Page content = ShellPage((Shell)sender);
+                        if (Application.Current.MainPage == sender)
+                            ShowPage(content);
+                    }
                 };
                 ShowPage(ShellPage(shell));
             }

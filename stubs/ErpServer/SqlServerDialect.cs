@@ -10,7 +10,7 @@ namespace ErpServer
     {
         static readonly Regex DateLiteral = new Regex(@"^(\d{1,2})-([A-Za-z]{3})-(\d{4})$");
         static readonly Regex Top = new Regex(@"\bselect\s+top\s+(\d+)\s+", RegexOptions.IgnoreCase);
-        static readonly Regex ConvertStyle110 = new Regex(@"\bconvert\s*\(\s*n?varchar\s*(\(\s*\d+\s*\))?\s*,\s*(.+?)\s*,\s*110\s*\)", RegexOptions.IgnoreCase);
+        static readonly Regex ConvertStyle110 = new Regex(@"\bconvert\s*\(\s*n?varchar\s*(\(\s*\d+\s*\))?\s*,\s*([\w.]+\s*\(\s*\)|[\w.]+)\s*,\s*110\s*\)", RegexOptions.IgnoreCase);
         static readonly Regex ConvertText = new Regex(@"\bconvert\s*\(\s*n?varchar\s*(\(\s*\d+\s*\))?\s*,\s*([^,()]+?)\s*\)", RegexOptions.IgnoreCase);
 
         public static string ToSqlite(string sql)
@@ -31,10 +31,10 @@ namespace ErpServer
                     return m.Value.Substring(0, 6) + " ";
                 });
                 code = Regex.Replace(code, @"\bisnull\s*\(", "ifnull(", RegexOptions.IgnoreCase);
-                code = Regex.Replace(code, @"\bgetdate\s*\(\s*\)", "datetime('now','localtime')", RegexOptions.IgnoreCase);
                 // Style 110 (mm-dd-yyyy) text only meets date columns, which SQL Server then compares
                 // as dates: here dates are kept as yyyy-MM-dd, so the date itself stands in.
                 code = ConvertStyle110.Replace(code, m => "date(" + m.Groups[2].Value + ")");
+                code = Regex.Replace(code, @"\bgetdate\s*\(\s*\)", "datetime('now','localtime')", RegexOptions.IgnoreCase);
                 code = ConvertText.Replace(code, m => "CAST(" + m.Groups[2].Value + " AS TEXT)");
                 code = code.Replace("+", "||");
                 sb.Append(code);

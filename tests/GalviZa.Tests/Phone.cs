@@ -1,0 +1,186 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Android.App;
+using Android.OS;
+using GalviZa;
+using Microsoft.AspNetCore.Builder;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GalviZa.Tests
+{
+    /// <summary>
+    /// The app as the phone runs it: a fresh app folder, MainActivity launched on the main thread,
+    /// and the ERP stand-in on a free loopback port when a job needs the network.
+    /// </summary>
+    public sealed class Phone : IDisposable
+    {
+        public static readonly string Home = Path.Combine(Path.GetTempPath(), "galviza-tests-" + Environment.ProcessId);
+        public static string Folder { get { return Path.Combine(Home, "Documents"); } }
+        public static Exception Crash;
+
+        WebApplication server;
+
+        static Phone()
+        {
+            Looper.UncaughtException += ex => Crash = ex;
+        }
+
+        public Phone(bool server = false, string location = "31.5204,74.3587", bool airplane = false)
+        {
+            if (Directory.Exists(Home))
+                Directory.Delete(Home, true);
+            Directory.CreateDirectory(Folder);
+            Environment.SetEnvironmentVariable("HOME", Home);
+            Environment.SetEnvironmentVariable("DEVICE_LOCATION", location);
+            Environment.SetEnvironmentVariable("AIRPLANE_MODE", airplane ? "1" : null);
+            Crash = null;
+            if (server)
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                string url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                this.server = ErpServer.Server.Build(url, Path.Combine(Home, "erp.db"));
+                this.server.StartAsync().GetAwaiter().GetResult();
+                Environment.SetEnvironmentVariable("GALVIZA_API_URL", url + "/");
+            }
+            else
+            {
+                Environment.SetEnvironmentVariable("GALVIZA_API_URL", "http://127.0.0.1:9/");
+            }
+            Ui(() =>
+            {
+                PopupNavigation.Instance.PopAllAsync();
+                Utilities.LoadDataFromFiles();
+            });
+        }
+
+        /// <summary>
+        /// Taps the app's icon: MainActivity starts and loads the app.
+        /// </summary>
+        public Activity Launch()
+        {
+            return Activity.Launch(typeof(GalviZa.Droid.MainActivity).Assembly);
+        }
+
+        /// <summary>
+        /// Signs in as the demo user through the Login page, remembered, and waits for the shell.
+        /// </summary>
+        public void SignIn()
+        {
+            Launch();
+            Ui(() =>
+            {
+                var login = (Page)Application.Current.MainPage;
+                Named<Entry>(login, "userID").Text = "ali";
+                Named<Entry>(login, "userPassword").Text = "ali@123";
+                Named<CheckBox>(login, "RememeberMe").IsChecked = true;
+                Named<Button>(login, "btnLogIn").SendClicked();
+            });
+            WaitFor(() => Application.Current.MainPage is AppStartPage);
+        }
+
+        public static void Ui(Action action)
+        {
+            Activity.RunOnMainThread(action);
+        }
+
+        public static T Ui<T>(Func<T> func)
+        {
+            T result = default;
+            Activity.RunOnMainThread(() => result = func());
+            return result;
+        }
+
+        public static void WaitFor(Func<bool> condition, int seconds = 40)
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            while (!Ui(condition))
+            {
+                Assert.Null(Crash);
+                if (DateTime.UtcNow > until)
+                    throw new TimeoutException("The app did not get there in " + seconds + " s.");
+                Thread.Sleep(50);
+            }
+        }
+
+        /// <summary>
+        /// Lets the main thread finish what is queued.
+        /// </summary>
+        public static void Settle()
+        {
+            Thread.Sleep(100);
+            while (!Looper.MainLooper.IsIdle)
+                Thread.Sleep(20);
+        }
+
+        public static T Named<T>(Element page, string name) where T : class
+        {
+            return page.FindByName<T>(name) ?? (T)page.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(page);
+        }
+
+        public static PopupPage TopPopup
+        {
+            get { return Ui(() => PopupNavigation.Instance.PopupStack.LastOrDefault()); }
+        }
+
+        /// <summary>
+        /// The heading and message of the popup on top, or null when none is.
+        /// </summary>
+        public static string Message
+        {
+            get
+            {
+                return Ui(() =>
+                {
+                    var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
+                    return popup == null ? null : Named<Label>(popup, "lblMsgHead").Text + " " + Named<Label>(popup, "lblMsg").Text;
+                });
+            }
+        }
+
+        /// <summary>
+        /// Taps OK on the message popup on top.
+        /// </summary>
+        public static void Dismiss()
+        {
+            Ui(() => PopupNavigation.Instance.PopAsync(false));
+        }
+
+        /// <summary>
+        /// Picks a flyout item of the shell and returns the page shown.
+        /// </summary>
+        public static T Go<T>(string title) where T : Page
+        {
+            return Ui(() =>
+            {
+                var shell = (Shell)Application.Current.MainPage;
+                shell.CurrentItem = shell.Items.First(i => i.Title == title);
+                return (T)Xamarin.Forms.Platform.Android.Platform.CurrentPage;
+            });
+        }
+
+        public static string File(string name)
+        {
+            return Path.Combine(Folder, name);
+        }
+
+        public void Dispose()
+        {
+            if (server != null)
+            {
+                server.StopAsync().GetAwaiter().GetResult();
+                server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            }
+        }
+    }
+}
