@@ -41,7 +41,7 @@ namespace ErpServer
                 throw new ArgumentException("The ERP stand-in listens on loopback only: " + url);
             string home = AppContext.BaseDirectory;
             CreateDatabase(dbPath, home);
-            string connection = new SqliteConnectionStringBuilder { DataSource = dbPath }.ToString();
+            string connection = new SqliteConnectionStringBuilder { DataSource = dbPath, Pooling = false }.ToString();
 
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = home, WebRootPath = Path.Combine(home, "wwwroot") });
             builder.WebHost.UseUrls(url);
@@ -78,7 +78,7 @@ namespace ErpServer
         {
             if (File.Exists(dbPath))
                 File.Delete(dbPath);
-            using (var connection = Open(new SqliteConnectionStringBuilder { DataSource = dbPath }.ToString()))
+            using (var connection = Open(new SqliteConnectionStringBuilder { DataSource = dbPath, Pooling = false }.ToString()))
             using (var command = connection.CreateCommand())
             {
                 command.CommandText = File.ReadAllText(Path.Combine(home, "schema.sql")) + File.ReadAllText(Path.Combine(home, "demo.sql"));

@@ -197,8 +197,12 @@ namespace GalviZa
         {
             try
             {
-                iTotalRecords += lstScheduleData.Count();
+                iTotalRecords = lstScheduleData.Count();
                 iTotalRecords += lstFASMeetingData.Count();
+                iTotalRecords += lstFarmerMeetingData.Count();
+                iTotalRecords += lstFOFMMeetingData.Count();
+                iTotalRecords += lstDemoMeetingData.Count();
+                iTotalRecords += lstM_H_ProfileMeetingData.Count();
 
                 if (iTotalRecords <= 0)
                 {
