@@ -73,6 +73,24 @@ namespace GalviZa.Tests
         }
 
         /// <summary>
+        /// A session as Receive Data leaves it, from MasterData.json: the app starts in the shell.
+        /// </summary>
+        public void Remembered()
+        {
+            var files = Newtonsoft.Json.Linq.JObject.Parse(System.IO.File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "MasterData.json")));
+            foreach (var file in files.Properties())
+                Utilities.WriteFile(file.Value.ToString().Replace("TODAY", DateTime.Today.ToString("yyyy-MM-dd")), file.Name);
+            Settings.IsAuthenticated = Settings.RememberMe = true;
+            Settings.LoginID = "ali";
+            Settings.UserName = "Ali Raza";
+            Settings.DesignationID = "1";
+            Settings.EmployeeID = "1001";
+            Settings.ZoneDegID = "2";
+            Settings.AppVersion = "1.0.0.0";
+            Launch();
+        }
+
+        /// <summary>
         /// Signs in as the demo user through the Login page, remembered, and waits for the shell.
         /// </summary>
         public void SignIn()
