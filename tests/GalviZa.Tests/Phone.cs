@@ -146,6 +146,56 @@ namespace GalviZa.Tests
             return page.FindByName<T>(name) ?? (T)page.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(page);
         }
 
+        /// <summary>
+        /// Taps the n-th button with that text, list rows included.
+        /// </summary>
+        public static void Tap(Element root, string text, int n = 1)
+        {
+            Ui(() => Elements(root).OfType<Button>().Where(b => b.Text == text).ElementAt(n - 1).SendClicked());
+        }
+
+        static System.Collections.Generic.IEnumerable<Element> Elements(Element root)
+        {
+            yield return root;
+            var children = root is ListView list && Xamarin.Forms.Platform.Android.Platform.GetRenderer(list) is Xamarin.Forms.Platform.Android.ListViewRenderer rows
+                ? rows.Cells.OfType<ViewCell>().Select(c => (Element)c.View) : ((IElementController)root).LogicalChildren;
+            foreach (var child in children)
+                foreach (var e in Elements(child))
+                    yield return e;
+        }
+
+        /// <summary>
+        /// Types a key at a time, as the phone's keyboard does.
+        /// </summary>
+        public static void Type(Entry entry, string text)
+        {
+            Ui(() =>
+            {
+                entry.Text = "";
+                foreach (char c in text)
+                    entry.Text += c;
+            });
+        }
+
+        /// <summary>
+        /// Taps the page's button, then reads and closes the message it shows.
+        /// </summary>
+        public static string Answer(Page page, string button)
+        {
+            Tap(page, button);
+            string message = Message;
+            Dismiss();
+            return message;
+        }
+
+        /// <summary>
+        /// The items a list shows.
+        /// </summary>
+        public static Newtonsoft.Json.Linq.JArray Rows(ListView list)
+        {
+            return Ui(() => Newtonsoft.Json.Linq.JArray.FromObject(list.ItemsSource ?? new object[0]));
+        }
+
         public static PopupPage TopPopup
         {
             get { return Ui(() => PopupNavigation.Instance.PopupStack.LastOrDefault()); }
