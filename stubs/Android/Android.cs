@@ -354,8 +354,7 @@ namespace Android.Graphics
         public enum Style
         {
             Fill,
-            Stroke,
-            FillAndStroke
+            Stroke
         }
     }
 
@@ -363,9 +362,7 @@ namespace Android.Graphics
     {
         public enum Mode
         {
-            Screen,
-            SrcIn,
-            Multiply
+            Screen
         }
     }
 
@@ -486,17 +483,12 @@ namespace Android.Views
     [Flags]
     public enum GravityFlags
     {
-        NoGravity = 0,
-        Left = 3,
-        Right = 5,
-        Center = 17
+        Right = 5
     }
 
     public enum MotionEventActions
     {
-        Down = 0,
-        Up = 1,
-        Move = 2
+        Up = 1
     }
 
     public class MotionEvent

@@ -286,6 +286,8 @@ static void WritePage(StringBuilder sb, Page page)
     int row = 0;
     foreach (var e in Visible(page))
     {
+        if (e is ListView)
+            row = 0;
         if (e is ViewCell)
             continue;
         if (e.Parent is ViewCell)

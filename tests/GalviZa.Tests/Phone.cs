@@ -143,7 +143,7 @@ namespace GalviZa.Tests
 
         public static T Named<T>(Element page, string name) where T : class
         {
-            return page.FindByName<T>(name) ?? (T)page.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(page);
+            return page.FindByName<T>(name);
         }
 
         /// <summary>
