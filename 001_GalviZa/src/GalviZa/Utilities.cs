@@ -113,7 +113,7 @@ namespace GalviZa
 
         public static HttpClient CreateHttpClient()
         {
-            return new HttpClient { BaseAddress = new Uri(PortalRoot) };
+            return CreateHttpClientAPI();
         }
 
         // Runs a query with its values sent as parameters beside the SQL.
