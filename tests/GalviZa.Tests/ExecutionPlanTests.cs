@@ -181,7 +181,7 @@ namespace GalviZa.Tests
         }
 
         [Fact]
-        public void ChangingTheTerritoryWithRowsListedAsksFirst()
+        public void ChangingTheZoneOrTerritoryWithRowsListedAsksFirst()
         {
             using (var phone = new Phone())
             {
@@ -196,6 +196,11 @@ namespace GalviZa.Tests
                 WaitFor(() => TopPopup == null);
                 Settle();
                 Assert.Equal((1, 1), Ui(() => (Picker("pkrTerritory").SelectedIndex, Rows(Named<ListView>(page, "FOFMDetail")).Count)));
+                Pick("pkrZone", 0);
+                Tap(TopPopup, "Cancel");
+                WaitFor(() => TopPopup == null);
+                Settle();
+                Assert.Equal((1, 1), Ui(() => (Picker("pkrZone").SelectedIndex, Rows(Named<ListView>(page, "FOFMDetail")).Count)));
                 Pick("pkrTerritory", 2);
                 Tap(TopPopup, "OK");
                 WaitFor(() => TopPopup == null);

@@ -221,12 +221,11 @@ namespace GalviZa
                     });
                 }
                 pkrZone.ItemsSource = collection;
-                // A single real zone (placeholder plus one row) is preselected. Unlike Region and
-                // Territory, indxZone is set to 0 here, not 1.
+                // A single real zone (placeholder plus one row) is preselected and indxZone records index 1.
                 if (collection.Count() == 2)
                 {
                     pkrZone.SelectedIndex = 1;
-                    indxZone = 0;
+                    indxZone = 1;
                 }
                 else
                 {
