@@ -9,9 +9,9 @@ namespace GalviZa.Tests
     public class ScheduleTests
     {
         [Fact]
-        public void PlanAddDeleteAndSubmitSchedules()
+        public void PlanAddDeleteSubmitAndSendSchedules()
         {
-            using (var phone = new Phone())
+            using (var phone = new Phone(server: true))
             {
                 phone.Remembered();
                 var page = Go<Schedule>("Schedule");
@@ -39,6 +39,16 @@ namespace GalviZa.Tests
                 var saved = (JObject)JArray.Parse(Utilities.ReadFile(Utilities.fileSchedule)).Single();
                 Assert.Equal((2, 100, 1001, 502, 0), ((int)saved["MeetingID"], (int)saved["TerritoryID"], (int)saved["EmployeeID"], (int)saved["FarmerID"], (int)saved["isSent"]));
                 Assert.Equal("Stop! No data to save", Answer(page, "Submit"));
+
+                Ui(() => { Picker("pkrMeetinType").SelectedIndex = 1; Picker("pkrFarmer").SelectedIndex = 1; });
+                Tap(page, "Add");
+                Ui(() => Picker("pkrFarmer").SelectedIndex = 2);
+                Tap(page, "Add");
+                Assert.Equal("Success! Data save successfully", Answer(page, "Submit"));
+                var send = Go<PushData>("Send Data");
+                Ui(() => Named<Button>(send, "btnPushData").SendClicked());
+                WaitFor(() => Named<Button>(send, "btnPushData").IsEnabled, 60);
+                Assert.Equal("502,501,502", DBContext.ExecQrySclrERP("Select group_concat(farmerID) from tblFieldActivitySchedule where ID > 9002"));
             }
         }
     }

@@ -399,7 +399,7 @@ namespace GalviZa
                     Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Common.Popup("stop", "No data to save"));
                     return;
                 }
-                Utilities.WriteFile(JsonConvert.SerializeObject(ScheduleData), Utilities.fileSchedule);
+                Utilities.WriteFile(JsonConvert.SerializeObject(ScheduleData), Utilities.fileSchedule, false);
                 // The new list replaces the old one instead of being cleared, so the saved rows
                 // are gone from the screen and a second Submit stops at the "No data to save"
                 // check. The Employee and Farmer pickers keep their items and their selection.
