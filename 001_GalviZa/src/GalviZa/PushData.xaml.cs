@@ -197,6 +197,7 @@ namespace GalviZa
         {
             try
             {
+                iSubmitRecords = 0;
                 iTotalRecords = lstScheduleData.Count();
                 iTotalRecords += lstFASMeetingData.Count();
                 iTotalRecords += lstFarmerMeetingData.Count();
