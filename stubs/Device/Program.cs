@@ -29,6 +29,7 @@ const string HELP = @"Commands:
   date <picker> <dd-MMM-yyyy>, time <picker> <HH:mm>
   check                    tick or untick the check box
   icon <field>             touch the icon at the right end of an entry
+  airplane on|off          switch airplane mode (no network) while the phone runs
   wait <seconds>, sleep, resume, show, help, quit";
 
 string storage = Environment.GetEnvironmentVariable("DEVICE_STORAGE");
@@ -76,6 +77,9 @@ while ((line = Console.ReadLine()) != null)
                 activity.Resume();
                 break;
             case "show":
+                break;
+            case "airplane":
+                Environment.SetEnvironmentVariable("AIRPLANE_MODE", rest.ToLowerInvariant() == "on" ? "1" : null);
                 break;
             default:
                 string message = OnMain(() => Run(verb, rest));
