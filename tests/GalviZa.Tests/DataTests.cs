@@ -74,12 +74,25 @@ namespace GalviZa.Tests
                 var page = Go<PushData>("Send Data");
                 Environment.SetEnvironmentVariable("GALVIZA_API_URL", "http://127.0.0.1:9/");
                 Ui(() => Named<Button>(page, "btnPushData").SendClicked());
-                var until = DateTime.UtcNow.AddSeconds(20);
-                while (Crash == null && DateTime.UtcNow < until)
-                    System.Threading.Thread.Sleep(50);
-                Assert.NotNull(Crash);
-                Crash = null;
+                WaitFor(() => TopPopup is Common.Popup, 20);
+                Assert.StartsWith("Exception! ", Message);
+                Assert.True(Ui(() => Named<Button>(page, "btnPushData").IsEnabled));
                 Assert.Contains("\"isSent\":0", Utilities.ReadFile(Utilities.fileFarmerMeeting));
+            }
+        }
+
+        [Fact]
+        public void ReceivingThatFailsSaysSoAndLetsTheUserTryAgain()
+        {
+            using (var phone = new Phone(server: true))
+            {
+                phone.SignIn();
+                var page = Go<PullData>("Receive Data");
+                Environment.SetEnvironmentVariable("GALVIZA_API_URL", "http://127.0.0.1:9/");
+                Ui(() => Named<Button>(page, "btnPullData").SendClicked());
+                WaitFor(() => TopPopup is Common.Popup, 20);
+                Assert.StartsWith("Exception! ", Message);
+                Assert.True(Ui(() => Named<Button>(page, "btnPullData").IsEnabled));
             }
         }
 

@@ -47,7 +47,7 @@ namespace GalviZa
         {
             try
             {
-                ShowProgress();
+                await ShowProgress();
             }
             catch (Exception ex)
             {
@@ -57,7 +57,7 @@ namespace GalviZa
         }
 
 
-        async void ShowProgress()
+        async Task ShowProgress()
         {
             try
             {
@@ -68,7 +68,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 progInfo.Text = "";
                 await Task.Delay(0);
-                Profile();
+                await Profile();
             }
             catch (Exception ex)
             {
@@ -76,7 +76,7 @@ namespace GalviZa
             }
         }
 
-        async void Profile()
+        async Task Profile()
         {
             try
             {
@@ -120,7 +120,7 @@ namespace GalviZa
                 dblCurrentProgress += ((1.0 / dblProgressDivider));
                 progBar.Progress = dblCurrentProgress;
                 await Task.Delay(0);
-                MeetingTypes();
+                await MeetingTypes();
             }
             catch (Exception ex)
             {
@@ -129,7 +129,7 @@ namespace GalviZa
         }
 
 
-        async void MeetingTypes()
+        async Task MeetingTypes()
         {
             try
             {
@@ -141,7 +141,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Meeting Types", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                Region();
+                await Region();
             }
             catch (Exception ex)
             {
@@ -150,7 +150,7 @@ namespace GalviZa
         }
 
 
-        async void Region()
+        async Task Region()
         {
             try
             {
@@ -162,7 +162,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Region", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                Zone();
+                await Zone();
             }
             catch (Exception ex)
             {
@@ -171,7 +171,7 @@ namespace GalviZa
         }
 
 
-        async void Zone()
+        async Task Zone()
         {
             try
             {
@@ -183,7 +183,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Zone", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                Territory();
+                await Territory();
             }
             catch (Exception ex)
             {
@@ -191,7 +191,7 @@ namespace GalviZa
             }
         }
 
-        async void Territory()
+        async Task Territory()
         {
             try
             {
@@ -203,7 +203,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Territory", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                Employee();
+                await Employee();
             }
             catch (Exception ex)
             {
@@ -211,7 +211,7 @@ namespace GalviZa
             }
         }
 
-        async void Employee()
+        async Task Employee()
         {
             try
             {
@@ -241,7 +241,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Employee", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                Organizer();
+                await Organizer();
             }
             catch (Exception ex)
             {
@@ -249,7 +249,7 @@ namespace GalviZa
             }
         }
 
-        async void Organizer()
+        async Task Organizer()
         {
             try
             {
@@ -267,7 +267,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Organizer", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                Farmer();
+                await Farmer();
             }
             catch (Exception ex)
             {
@@ -275,7 +275,7 @@ namespace GalviZa
             }
         }
 
-        async void Farmer()
+        async Task Farmer()
         {
             try
             {
@@ -294,7 +294,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Farmer List", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                TerritorySchedule();
+                await TerritorySchedule();
             }
             catch (Exception ex)
             {
@@ -302,7 +302,7 @@ namespace GalviZa
             }
         }
 
-        async void TerritorySchedule()
+        async Task TerritorySchedule()
         {
             try
             {
@@ -333,7 +333,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Schedule Location", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                PullSchedule();
+                await PullSchedule();
             }
             catch (Exception ex)
             {
@@ -341,7 +341,7 @@ namespace GalviZa
             }
         }
 
-        async void PullSchedule()
+        async Task PullSchedule()
         {
             try
             {
@@ -391,7 +391,7 @@ namespace GalviZa
                 dblCurrentProgress += ((1.0 / dblProgressDivider));
                 progBar.Progress = dblCurrentProgress;
                 await Task.Delay(1000);
-                Crop();
+                await Crop();
             }
             catch (Exception ex)
             {
@@ -400,7 +400,7 @@ namespace GalviZa
         }
 
 
-        async void Crop()
+        async Task Crop()
         {
             try
             {
@@ -412,7 +412,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Crop", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                Supervisor();
+                await Supervisor();
             }
             catch (Exception ex)
             {
@@ -421,7 +421,7 @@ namespace GalviZa
         }
 
 
-        async void Supervisor()
+        async Task Supervisor()
         {
             try
             {
@@ -433,7 +433,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Supervisor", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                Franchisee();
+                await Franchisee();
             }
             catch (Exception ex)
             {
@@ -441,7 +441,7 @@ namespace GalviZa
             }
         }
 
-        async void Franchisee()
+        async Task Franchisee()
         {
             try
             {
@@ -453,7 +453,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "Franchisee", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                FOFM();
+                await FOFM();
             }
             catch (Exception ex)
             {
@@ -461,7 +461,7 @@ namespace GalviZa
             }
         }
 
-        async void FOFM()
+        async Task FOFM()
         {
             try
             {
@@ -473,7 +473,7 @@ namespace GalviZa
                 progBar.Progress = dblCurrentProgress;
                 lstPullDataFromServer.Add(new PullDataFromServer() { Name = "FOFM", Record = (Utilities._dt.Rows.Count).ToString() + " Record(s)" });
                 await Task.Delay(1000);
-                GeneralData();
+                await GeneralData();
             }
             catch (Exception ex)
             {
@@ -481,7 +481,7 @@ namespace GalviZa
             }
         }
 
-        async void GeneralData()
+        async Task GeneralData()
         {
             try
             {
@@ -494,7 +494,7 @@ namespace GalviZa
 
                 Utilities.SetGlobalIDs();
                 await Task.Delay(1000);
-                PullDataCompleted();
+                await PullDataCompleted();
             }
             catch (Exception ex)
             {
@@ -503,7 +503,7 @@ namespace GalviZa
         }
 
 
-        async void PullDataCompleted()
+        async Task PullDataCompleted()
         {
             try
             {
@@ -521,7 +521,7 @@ namespace GalviZa
                 progBar.IsVisible = false;
                 await Task.Delay(1000);
                 progInfo.Text = "";
-                DisplayData();
+                await DisplayData();
                 btnPullData.IsEnabled = true;
 
             }
@@ -531,7 +531,7 @@ namespace GalviZa
             }
         }
 
-        async void DisplayData()
+        async Task DisplayData()
         {
             try
             {

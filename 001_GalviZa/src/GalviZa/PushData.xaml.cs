@@ -193,7 +193,7 @@ namespace GalviZa
                 throw ex;
             }
         }
-        private  void PushData_Clicked(object sender, EventArgs e)
+        private async void PushData_Clicked(object sender, EventArgs e)
         {
             try
             {
@@ -213,7 +213,7 @@ namespace GalviZa
 
                 btnPushData.IsEnabled = false;
 
-                ShowProgress();
+                await ShowProgress();
             }
             catch (Exception ex)
             {
@@ -222,7 +222,7 @@ namespace GalviZa
                 PopupNavigation.Instance.PushAsync(new Common.Popup("exception", ex.Message), true);
             }
         }
-        private async void ShowProgress()
+        private async Task ShowProgress()
         {
             try
             {
