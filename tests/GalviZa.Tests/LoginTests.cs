@@ -34,6 +34,39 @@ namespace GalviZa.Tests
         }
 
         [Theory]
+        [InlineData("update AspNetUsers set Email='ali.o''neil@galviza.example' where UserID='ali'", "%12")]
+        [InlineData("delete from tblPSF", "")]
+        public void SignInTakesAnApostropheInTheEmailAndAYearWithoutPsf(string change, string psf)
+        {
+            using (var phone = new Phone(server: true))
+            {
+                DBContext.ExecQryERP(change);
+                phone.SignIn();
+                Assert.Equal(psf, Settings.PsfNoCurrent);
+                Assert.Equal("1", DBContext.ExecQrySclrERP("Select count(*) from ASPUserLogin where FetchData is not null"));
+            }
+        }
+
+        [Fact]
+        public void TappingAgainAfterMendingTheUserIdSignsIn()
+        {
+            using (var phone = new Phone(server: true))
+            {
+                phone.Launch();
+                Tap("zed", "ali@123");
+                WaitFor(() => TopPopup is Common.Popup);
+                Assert.Equal("ali@123", Ui(() => Named<Entry>(Application.Current.MainPage, "userPassword").Text));
+                Dismiss();
+                Ui(() =>
+                {
+                    Named<Entry>(Application.Current.MainPage, "userID").Text = "ali";
+                    Named<Button>(Application.Current.MainPage, "btnLogIn").SendClicked();
+                });
+                WaitFor(() => Application.Current.MainPage is AppStartPage);
+            }
+        }
+
+        [Theory]
         [InlineData("", "x", "Please enter user id.")]
         [InlineData("ali", "", "Please enter password.")]
         [InlineData("zed", "zed@123", "User ID not exist.")]

@@ -117,7 +117,7 @@ namespace GalviZa
         }
 
         // Runs a query with its values sent as parameters beside the SQL.
-        static T WithParameters<T>(Func<string, T> query, string sql, Dictionary<string, string> parameters)
+        public static T WithParameters<T>(Func<string, T> query, string sql, Dictionary<string, string> parameters)
         {
             objQueryContext.Parameters = parameters;
             try

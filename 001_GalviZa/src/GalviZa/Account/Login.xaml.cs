@@ -1,5 +1,6 @@
 using Rg.Plugins.Popup.Services;
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -116,7 +117,8 @@ namespace GalviZa.Account
                 userID.Text = userID.Text.Trim();
                 userPassword.Text = userPassword.Text.Trim();
 
-                userPassword.Text = Utilities.Encrypt_Decrypt(userPassword.Text);
+                // The field keeps what the user typed, so a second tap does not apply the cipher again.
+                string strPassword = Utilities.Encrypt_Decrypt(userPassword.Text);
 
                 if (userID.Text == "")
                 {
@@ -154,7 +156,7 @@ namespace GalviZa.Account
 
                     Utilities.SetGlobalIDs();
                     Settings.LoginID = userID.Text;
-                    Settings.LoginPassword = userPassword.Text;
+                    Settings.LoginPassword = strPassword;
 
                     Utilities.SqlString = "Select isnull(Email,'')Email from AspNetUsers where userid='" + SqlText(userID.Text) + "'";
                     string strEmail = DBContext.ExecQrySclrERP(Utilities.SqlString);
@@ -167,9 +169,10 @@ namespace GalviZa.Account
                     else
                     {
                         Settings.UserEmail = strEmail;
+                        var pUser = new Dictionary<string, string> { { "@Email", strEmail } };
 
-                        Utilities.SqlString = "Select isnull(Email,'')Email from AspNetUsers where Email='" + strEmail + "' and EmailConfirmed=1";
-                        strEmail = DBContext.ExecQrySclrERP(Utilities.SqlString);
+                        Utilities.SqlString = "Select isnull(Email,'')Email from AspNetUsers where Email=@Email and EmailConfirmed=1";
+                        strEmail = Utilities.WithParameters(DBContext.ExecQrySclrERP, Utilities.SqlString, pUser);
                         if (strEmail == "")
                         {
                             Loader_Dialog(false);
@@ -180,8 +183,8 @@ namespace GalviZa.Account
                             SignInStatus UserStatus = SignInStatus.Failure;
 
                             bool isFirst = false;
-                            Utilities.SqlString = "Select Email from AspNetUsers where Email = '" + strEmail + "' and UserPassword is null";
-                            if (DBContext.ExecQrySclrERP(Utilities.SqlString) == "")
+                            Utilities.SqlString = "Select Email from AspNetUsers where Email = @Email and UserPassword is null";
+                            if (Utilities.WithParameters(DBContext.ExecQrySclrERP, Utilities.SqlString, pUser) == "")
                             {
                                 isFirst = true;
                             }
@@ -197,8 +200,9 @@ namespace GalviZa.Account
                             }
                             else
                             {
-                                Utilities.SqlString = "Select count(Email)Email from AspNetUsers where Email ='" + strEmail + "' and UserPassword ='" + SqlText(userPassword.Text) + "'";
-                                if (Convert.ToInt32(DBContext.ExecQrySclrERP(Utilities.SqlString)) >= 1)
+                                var pPassword = new Dictionary<string, string>(pUser) { { "@Password", strPassword } };
+                                Utilities.SqlString = "Select count(Email)Email from AspNetUsers where Email =@Email and UserPassword =@Password";
+                                if (Convert.ToInt32(Utilities.WithParameters(DBContext.ExecQrySclrERP, Utilities.SqlString, pPassword)) >= 1)
                                 {
                                     UserStatus = SignInStatus.Success;
                                 }
@@ -211,8 +215,8 @@ namespace GalviZa.Account
                                 Settings.isSpecialLogin = false;
                                 if (UserStatus == SignInStatus.Failure)
                                 {
-                                    Utilities.SqlString = "Select count(Email)Email from AspNetUsers where Email ='" + strEmail + "' and sa_Pa ='" + SqlText(userPassword.Text) + "'";
-                                    if (Convert.ToInt32(DBContext.ExecQrySclrERP(Utilities.SqlString)) >= 1)
+                                    Utilities.SqlString = "Select count(Email)Email from AspNetUsers where Email =@Email and sa_Pa =@Password";
+                                    if (Convert.ToInt32(Utilities.WithParameters(DBContext.ExecQrySclrERP, Utilities.SqlString, pPassword)) >= 1)
                                     {
                                         UserStatus = SignInStatus.Success;
                                         Settings.isSpecialLogin = true;
@@ -224,8 +228,8 @@ namespace GalviZa.Account
                                 }
                                 if (UserStatus == SignInStatus.Failure)
                                 {
-                                    Utilities.SqlString = "Select count(Email)Email from AspNetUsers where Email ='" + strEmail + "' and Hr_Pa ='" + SqlText(userPassword.Text) + "'";
-                                    if (Convert.ToInt32(DBContext.ExecQrySclrERP(Utilities.SqlString)) >= 1)
+                                    Utilities.SqlString = "Select count(Email)Email from AspNetUsers where Email =@Email and Hr_Pa =@Password";
+                                    if (Convert.ToInt32(Utilities.WithParameters(DBContext.ExecQrySclrERP, Utilities.SqlString, pPassword)) >= 1)
                                     {
                                         UserStatus = SignInStatus.Success;
                                         Settings.isHR = true;
@@ -240,8 +244,8 @@ namespace GalviZa.Account
                                 {
                                     if (Settings.isSpecialLogin == false)
                                     {
-                                        Utilities.SqlString = "Select isnull(AccessFailedCount,'')AccessFailedCount from AspNetUsers where Email ='" + strEmail + "'";
-                                        if (Convert.ToInt32(DBContext.ExecQrySclrERP(Utilities.SqlString)) >= 1)
+                                        Utilities.SqlString = "Select isnull(AccessFailedCount,'')AccessFailedCount from AspNetUsers where Email =@Email";
+                                        if (Convert.ToInt32(Utilities.WithParameters(DBContext.ExecQrySclrERP, Utilities.SqlString, pUser)) >= 1)
                                         {
                                             Loader_Dialog(false);
                                             PopupNavigation.Instance.PushAsync(new Common.Popup("stop", "Login disabled.Contact to IT department."), true);
@@ -253,7 +257,7 @@ namespace GalviZa.Account
 
                                 if (UserStatus == SignInStatus.Success)
                                 {
-                                    int isPasChng = Convert.ToInt32(DBContext.ExecQrySclrERP("Select isnull(isPswChange,0) from AspNetUsers where Email = '" + strEmail + "'"));
+                                    int isPasChng = Convert.ToInt32(Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select isnull(isPswChange,0) from AspNetUsers where Email = @Email", pUser));
 
                                     if (isPasChng != 1)
                                     {
@@ -271,9 +275,10 @@ namespace GalviZa.Account
 
                                     Utilities.SqlString = "Select top 1 PSFNo from tblPSF where psfFrom ='01-Jan-" + DateTime.Now.Year + "'";
                                     string StrPSF = DBContext.ExecQrySclrERP(Utilities.SqlString);
-                                    Settings.PsfNoCurrent = "%" + Convert.ToInt32(StrPSF.Replace("500-PSF-", ""));
+                                    Settings.PsfNoCurrent = StrPSF == "" ? "" : "%" + Convert.ToInt32(StrPSF.Replace("500-PSF-", ""));
 
-                                    Settings.EmployeeID = DBContext.ExecQrySclrERP("Select EmployeeID  from AspNetUsers  where Email ='" + strEmail + "'");
+                                    Settings.EmployeeID = Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select EmployeeID  from AspNetUsers  where Email =@Email", pUser);
+                                    pUser["@EmployeeID"] = Settings.EmployeeID;
                                     Settings.DesignationID = DBContext.ExecQrySclrERP("Select DesignationID  from tblHRempinfo  where EmployeeID ='" + Settings.EmployeeID + "'");
 
                                     if (Settings.isHR == true)
@@ -294,7 +299,7 @@ namespace GalviZa.Account
 
                                     Settings.maxDaysToApplyLeave = DBContext.ExecQrySclrERP("Select isnull(maxDaysToApplyLeave,0)maxDaysToApplyLeave from tblEEREntryBlock");
 
-                                    string strSim = DBContext.ExecQrySclrERP("Select TabSimNo  from AspNetUsers  where Email ='" + Settings.UserEmail + "'");
+                                    string strSim = Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select TabSimNo  from AspNetUsers  where Email =@Email", pUser);
                                     strSim = strSim.Replace("-", "");
                                     strSim = strSim.Replace("+", "");
                                     if (strSim.StartsWith("0"))
@@ -317,7 +322,7 @@ namespace GalviZa.Account
 
                                     Settings.TabSimNo = strSim;
 
-                                    string str_UserImage = DBContext.ExecQrySclrERP("Select ProfilePicUrl from AspNetUsers where Email ='" + Settings.UserEmail + "'");
+                                    string str_UserImage = Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select ProfilePicUrl from AspNetUsers where Email =@Email", pUser);
                                     if (str_UserImage.ToString().Trim() == "")
                                     {
                                         Settings.UserImage = "\\UsersAvatar\\tempAvatar.png";
@@ -326,13 +331,13 @@ namespace GalviZa.Account
                                     {
                                         Settings.UserImage = str_UserImage.Replace("~", "");
                                     }
-                                    Settings.UserName = DBContext.ExecQrySclrERP("Select DisplayName from AspNetUsers where Email ='" + Settings.UserEmail + "'");
-                                    Settings.DepartmentID = DBContext.ExecQrySclrERP("Select MainDeptID from AspNetUsers a inner join tblHrEmpInfo b on a.EmployeeID =b.EmployeeID  where a.Email ='" + Settings.UserEmail + "'");
+                                    Settings.UserName = Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select DisplayName from AspNetUsers where Email =@Email", pUser);
+                                    Settings.DepartmentID = Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select MainDeptID from AspNetUsers a inner join tblHrEmpInfo b on a.EmployeeID =b.EmployeeID  where a.Email =@Email", pUser);
 
                                     Settings.isEvaluationStart = Convert.ToBoolean(Convert.ToInt32(DBContext.ExecQrySclrERP("Select isEvaluationStart from tblEvaluationSetting ")));
                                     Settings.isSelfAssess = Convert.ToBoolean(Convert.ToInt32(DBContext.ExecQrySclrERP("Select isSelfAssess from tblEvaluationSetting ")));
 
-                                    int intSub = Convert.ToInt32(DBContext.ExecQrySclrERP("Select count(EmployeeID)EmployeeID from tblHrEmpInfo where InActive <> 1 And FOFM <> 1 And  ReportingEmpID = " + Settings.EmployeeID));
+                                    int intSub = Convert.ToInt32(Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select count(EmployeeID)EmployeeID from tblHrEmpInfo where InActive <> 1 And FOFM <> 1 And  ReportingEmpID = @EmployeeID", pUser));
 
                                     if (Settings.isSpecialLogin || Settings.isHR || Utilities.sArrSpecialReights.Contains(Settings.EmployeeID))
                                     {
@@ -348,7 +353,7 @@ namespace GalviZa.Account
                                         Settings.haveSubOrdinates = true;
                                     }
 
-                                    int iStart = Convert.ToInt32(DBContext.ExecQrySclrERP("Select isnull(StartUpID,0)StartUpID from AspNetUsers where Email ='" + Settings.UserEmail + "'"));
+                                    int iStart = Convert.ToInt32(Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select isnull(StartUpID,0)StartUpID from AspNetUsers where Email =@Email", pUser));
 
                                     if (iStart == 1)
                                     {
@@ -371,7 +376,7 @@ namespace GalviZa.Account
                                         Settings.DefaultController = "EER";
                                     }
 
-                                    Settings.BusinessID = DBContext.ExecQrySclrERP("Select Businessid from tblHrEmpInfo where EmployeeID =" + Settings.EmployeeID);
+                                    Settings.BusinessID = Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select Businessid from tblHrEmpInfo where EmployeeID =@EmployeeID", pUser);
 
                                     if (Utilities.bolIsRDLC)
                                     {
@@ -393,10 +398,11 @@ namespace GalviZa.Account
                                         Settings.LoginEmailID = Utilities.userLogin(strEmail, "0");
 
                                     }
-                                    Settings.rightsLocation = DBContext.ExecQrySclrERP("Select Replace(isnull(rLocationEP,''),'~',',')rLocationEP from ASPUserRights where Email ='" + Settings.UserEmail + "'");
-                                    Settings.rightsRegion = DBContext.ExecQrySclrERP("Select Replace(isnull(rRegionEP,''),'~',',')rRegion from ASPUserRights where Email ='" + Settings.UserEmail + "'");
-                                    Settings.rightsZone = DBContext.ExecQrySclrERP("Select Replace(isnull(rZoneEP,''),'~',',')rZone from ASPUserRights where Email ='" + Settings.UserEmail + "'");
-                                    Settings.rightsTerritory = DBContext.ExecQrySclrERP("Select Replace(isnull(rTerritoryEP,''),'~',',')rTerritory from ASPUserRights where Email ='" + Settings.UserEmail + "'");
+                                    pUser["@LoginEmailID"] = Settings.LoginEmailID;
+                                    Settings.rightsLocation = Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select Replace(isnull(rLocationEP,''),'~',',')rLocationEP from ASPUserRights where Email =@Email", pUser);
+                                    Settings.rightsRegion = Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select Replace(isnull(rRegionEP,''),'~',',')rRegion from ASPUserRights where Email =@Email", pUser);
+                                    Settings.rightsZone = Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select Replace(isnull(rZoneEP,''),'~',',')rZone from ASPUserRights where Email =@Email", pUser);
+                                    Settings.rightsTerritory = Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select Replace(isnull(rTerritoryEP,''),'~',',')rTerritory from ASPUserRights where Email =@Email", pUser);
 
                                     if (Settings.rightsLocation == "")
                                     {
@@ -419,12 +425,12 @@ namespace GalviZa.Account
                                     }
 
                                     Settings.Advertisement = DBContext.ExecQrySclrERP("Select Advertisement from tblAdvertisement");
-                                    DBContext.ExecQryERP("delete from tblNetSaleNew where wrkStation ='" + Settings.LoginEmailID + "'");
-                                    DBContext.ExecQryERP("delete from tblNetTarget where wrkStation ='" + Settings.LoginEmailID + "'");
-                                    DBContext.ExecQryERP("delete from tblNetVouchers where wrkStation ='" + Settings.LoginEmailID + "'");
-                                    DBContext.ExecQryERP("delete from ASPNotifyCheck where wrkStation ='" + Settings.LoginEmailID + "'");
-                                    Utilities.SqlString = "update ASPUserLogin set FetchData=GETDATE() where Email+UID ='" + Settings.LoginEmailID + "'";
-                                    DBContext.ExecQryERP(Utilities.SqlString);
+                                    Utilities.WithParameters(DBContext.ExecQryERP, "delete from tblNetSaleNew where wrkStation =@LoginEmailID", pUser);
+                                    Utilities.WithParameters(DBContext.ExecQryERP, "delete from tblNetTarget where wrkStation =@LoginEmailID", pUser);
+                                    Utilities.WithParameters(DBContext.ExecQryERP, "delete from tblNetVouchers where wrkStation =@LoginEmailID", pUser);
+                                    Utilities.WithParameters(DBContext.ExecQryERP, "delete from ASPNotifyCheck where wrkStation =@LoginEmailID", pUser);
+                                    Utilities.SqlString = "update ASPUserLogin set FetchData=GETDATE() where Email+UID =@LoginEmailID";
+                                    Utilities.WithParameters(DBContext.ExecQryERP, Utilities.SqlString, pUser);
                                     Utilities.FetchDataFromServer();
                                     Utilities.LoadDataFromFiles();
                                     await Utilities.DownloadData(false);
