@@ -1,7 +1,9 @@
 // Stand-in for the device part of Xamarin.Essentials: NuGet serves only a reference assembly whose
 // device calls throw. The location comes from the device stand-in's setting DEVICE_LOCATION
-// ("latitude,longitude"); without it, location is off.
+// ("latitude,longitude"); without it, location is off. SecureStorage stands in for the phone's
+// keystore-backed store: values live in memory for the app's run and are never written out.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -44,6 +46,24 @@ namespace Xamarin.Essentials
                 Longitude = double.Parse(parts[1], CultureInfo.InvariantCulture),
                 Timestamp = DateTimeOffset.Now
             });
+        }
+    }
+
+    public static class SecureStorage
+    {
+        static readonly Dictionary<string, string> values = new Dictionary<string, string>();
+
+        public static Task<string> GetAsync(string key)
+        {
+            lock (values)
+                return Task.FromResult(values.TryGetValue(key, out string value) ? value : null);
+        }
+
+        public static Task SetAsync(string key, string value)
+        {
+            lock (values)
+                values[key] = value;
+            return Task.CompletedTask;
         }
     }
 

@@ -30,6 +30,7 @@ namespace GalviZa.Tests
                 Assert.True(System.IO.File.Exists(Settings.UserImage));
                 Assert.IsType<EPortal>(Ui(() => Xamarin.Forms.Platform.Android.Platform.CurrentPage));
                 Assert.Null(Message);
+                Assert.DoesNotContain(Utilities.Encrypt_Decrypt("ali@123"), System.IO.File.ReadAllText(File("Settings.json")));
             }
         }
 

@@ -129,15 +129,17 @@ namespace GalviZa
             }
         }
 
+        // Kept in the phone's secure storage; the plain settings keep no copy.
         public static string LoginPassword
         {
             get
             {
-                return AppSettings.GetValueOrDefault("LoginPassword", strSettingsDefault);
+                return Xamarin.Essentials.SecureStorage.GetAsync("LoginPassword").GetAwaiter().GetResult() ?? strSettingsDefault;
             }
             set
             {
-                AppSettings.AddOrUpdateValue("LoginPassword", value);
+                Xamarin.Essentials.SecureStorage.SetAsync("LoginPassword", value).GetAwaiter().GetResult();
+                AppSettings.AddOrUpdateValue("LoginPassword", strSettingsDefault);
             }
         }
 
