@@ -20,6 +20,7 @@ namespace GalviZa.Tests
             {
                 phone.Remembered();
                 var page = (EPortal)Ui(() => Xamarin.Forms.Platform.Android.Platform.CurrentPage);
+                WaitFor(() => Named<Grid>(page, "grdMap").Children.Count > 0);
                 Assert.Equal(new[] { "Ali Raza", "Territory Manager", "Code: E-1001", "Department: Agri Services", "Reporting: Bilal Ahmed" },
                     new[] { "UserName", "UserDesignation", "EmployeeCode", "Department", "Reporting" }.Select(n => Named<Label>(page, n).Text));
                 Assert.True(Named<Grid>(page, "grdLocation").IsVisible);
@@ -41,10 +42,12 @@ namespace GalviZa.Tests
                 phone.Remembered();
                 var page = (EPortal)Ui(() => Xamarin.Forms.Platform.Android.Platform.CurrentPage);
                 var grid = Named<Grid>(page, "grdMap");
+                WaitFor(() => grid.Children.Count > 0);
                 Assert.False(Named<Grid>(page, "grdLocation").IsVisible);
                 Assert.Equal("To submit data please enable location of your mobile and click refresh button.", ((Label)grid.Children[0]).Text);
                 Environment.SetEnvironmentVariable("DEVICE_LOCATION", "31.5,74.3");
                 Ui(() => ((Button)grid.Children[1]).SendClicked());
+                WaitFor(() => grid.Children.Count == 1);
                 Assert.IsType<Map>(grid.Children.Single());
                 Assert.True(Named<Grid>(page, "grdLocation").IsVisible);
             }
@@ -115,9 +118,11 @@ namespace GalviZa.Tests
                 var activity = phone.Launch();
                 Environment.SetEnvironmentVariable("DEVICE_LOCATION", "30.1,71.4");
                 activity.Pause();
+                WaitFor(() => Utilities.UserLocation.Contains("30.1"));
                 Assert.Equal(30.1, JsonConvert.DeserializeObject<Dictionary<string, object>>(Utilities.UserLocation)["Latitude"]);
                 Environment.SetEnvironmentVariable("DEVICE_LOCATION", null);
                 activity.Resume();
+                WaitFor(() => Utilities.UserLocation.Contains("\"IsEnable\":false"));
                 Assert.Contains("\"IsEnable\":false", Utilities.UserLocation);
             }
         }

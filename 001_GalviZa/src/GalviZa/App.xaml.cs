@@ -45,13 +45,13 @@ namespace GalviZa
             }
         }
 
-        protected override void OnStart()
+        protected override async void OnStart()
         {
             try
             {
-                // Wait blocks the calling thread until the location returns. A fault arrives as an
-                // AggregateException, so the popup shows the wrapper's message.
-                Utilities.GetLocation().Wait();
+                // The location is awaited, so the UI thread stays free while the phone looks it
+                // up; on Android its answer arrives on that thread.
+                await Utilities.GetLocation();
             }
             catch (Exception ex)
             {
@@ -59,12 +59,12 @@ namespace GalviZa
             }
         }
 
-        protected override void OnSleep()
+        protected override async void OnSleep()
         {
             try
             {
-                // Location is refreshed on sleep too, with the same blocking wait.
-                Utilities.GetLocation().Wait();
+                // Location is refreshed on sleep too, awaited in the same way.
+                await Utilities.GetLocation();
             }
             catch (Exception ex)
             {
@@ -72,11 +72,11 @@ namespace GalviZa
             }
         }
 
-        protected override void OnResume()
+        protected override async void OnResume()
         {
             try
             {
-                Utilities.GetLocation().Wait();
+                await Utilities.GetLocation();
             }
             catch (Exception ex)
             {

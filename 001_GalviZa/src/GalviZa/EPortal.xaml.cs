@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using GalviZa.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -39,7 +40,7 @@ namespace GalviZa
                 // holds the same value as before.
                 imgUserMain.Source = null;
                 imgUserMain.Source = Settings.UserImage;
-                LoadMap();
+                await LoadMap();
                 LoadCarouselView();
             }
             catch (Exception ex)
@@ -51,13 +52,13 @@ namespace GalviZa
         /// Rebuilds grdMap from scratch on each call, so repeated appearances and refreshes replace
         /// the map or the prompt instead of stacking them.
         /// </summary>
-        private void LoadMap()
+        private async Task LoadMap()
         {
             try
             {
-                // Blocks the UI thread until GetLocation finishes; LoadMap stays synchronous so
-                // the refresh handler can call it directly.
-                Utilities.GetLocation().Wait();
+                // The location is awaited, so the UI thread stays free while the phone looks it
+                // up; on Android its answer arrives on that thread.
+                await Utilities.GetLocation();
                 var loc = Newtonsoft.Json.JsonConvert.DeserializeObject<LocationModel>(Utilities.UserLocation);
                 // Without clearing, a later call would add a second map or a second prompt beside
                 // the old one.
@@ -103,11 +104,11 @@ namespace GalviZa
                 throw ex;
             }
         }
-        private void RefreshLocation_Clicked(object sender, EventArgs e)
+        private async void RefreshLocation_Clicked(object sender, EventArgs e)
         {
             try
             {
-                LoadMap();
+                await LoadMap();
             }
             catch (Exception ex)
             {
