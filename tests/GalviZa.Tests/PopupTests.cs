@@ -45,6 +45,26 @@ namespace GalviZa.Tests
         }
 
         [Fact]
+        public void ConfirmTappedTwiceKeepsTheFirstAnswer()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Launch();
+                Task<bool> shown = Ui(() => Utilities.ConfirmDialog.Show("Go on?"));
+                var ok = Named<Button>(TopPopup, "OK");
+                var cancel = Named<Button>(TopPopup, "Cancel");
+                Ui(() =>
+                {
+                    ok.SendClicked();
+                    cancel.SendClicked();
+                });
+                Settle();
+                Assert.Null(Crash);
+                Assert.True(shown.Result);
+            }
+        }
+
+        [Fact]
         public void LoaderShowsAndHides()
         {
             using (var phone = new Phone())

@@ -20,20 +20,20 @@ namespace GalviZa.Common
             OK.Clicked += async delegate
             {
                 // The popup is removed before the result is set, so the caller resumes with the
-                // popup already gone.
+                // popup already gone. A second tap before it has closed leaves the first answer.
                 await Navigation.PopAllPopupAsync();
-                _tcs?.SetResult(true);
+                _tcs?.TrySetResult(true);
             };
 
             OKSingle.Clicked += async delegate
             {
                 await Navigation.PopAllPopupAsync();
-                _tcs?.SetResult(true);
+                _tcs?.TrySetResult(true);
             };
             Cancel.Clicked += async delegate
             {
                 await Navigation.PopAllPopupAsync();
-                _tcs?.SetResult(false);
+                _tcs?.TrySetResult(false);
             };
 
             // Background taps must not close the popup, because only the button handlers set a
