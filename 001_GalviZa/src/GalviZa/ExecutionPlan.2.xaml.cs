@@ -709,28 +709,28 @@ namespace GalviZa
         {
             try
             {
-                // Each field is checked only against the empty string.
-                if (FarmerName.Text == "")
+                // Each field must hold text; an empty or unset (null) field is refused.
+                if (string.IsNullOrEmpty(FarmerName.Text))
                 {
                     _ = PopupNavigation.Instance.PushAsync(new Popup("stop", "Enter farmer name", false), true);
                     return;
                 }
-                if (FarmerCNIC.Text == "")
+                if (string.IsNullOrEmpty(FarmerCNIC.Text))
                 {
                     _ = PopupNavigation.Instance.PushAsync(new Popup("stop", "Enter farmer CNIC", false), true);
                     return;
                 }
-                if (FarmerPhone.Text == "")
+                if (string.IsNullOrEmpty(FarmerPhone.Text))
                 {
                     _ = PopupNavigation.Instance.PushAsync(new Popup("stop", "Enter farmer phone", false), true);
                     return;
                 }
-                if (OwnedAcreage.Text == "")
+                if (string.IsNullOrEmpty(OwnedAcreage.Text))
                 {
                     _ = PopupNavigation.Instance.PushAsync(new Popup("stop", "Enter owned acreage", false), true);
                     return;
                 }
-                if (LeasedAcreage.Text == "")
+                if (string.IsNullOrEmpty(LeasedAcreage.Text))
                 {
                     _ = PopupNavigation.Instance.PushAsync(new Popup("stop", "Enter leased acreage", false), true);
                     return;
