@@ -15,7 +15,7 @@ namespace GalviZa
                 { return dt; }
                 else
                 {
-                    SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
+                    using SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
                     strConn.Open();
                     SqlCommand strCmd = new SqlCommand(SqlCommand, strConn);
                     strCmd.CommandType = CommandType.Text;
@@ -44,7 +44,7 @@ namespace GalviZa
                 { return ds; }
                 else
                 {
-                    SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
+                    using SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
                     strConn.Open();
 
                     SqlCommand strCmd = new SqlCommand(SqlCommand, strConn);
@@ -71,7 +71,7 @@ namespace GalviZa
                 SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
                 strConn.Open();
                 SqlCommand strCmd = new SqlCommand(SqlCommand, strConn);
-                SqlDataReader functionReturnValue = strCmd.ExecuteReader();
+                SqlDataReader functionReturnValue = strCmd.ExecuteReader(CommandBehavior.CloseConnection);
                 return functionReturnValue;
             }
             catch (Exception er)
@@ -84,7 +84,7 @@ namespace GalviZa
         {
             try
             {
-                SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
+                using SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
                 strConn.Open();
 
                 SqlCommand strCmd = new SqlCommand(SqlCommand, strConn);
@@ -111,7 +111,7 @@ namespace GalviZa
         {
             try
             {
-                SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
+                using SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
                 strConn.Open();
 
                 SqlCommand strCmd = new SqlCommand(SqlCommand, strConn);

@@ -77,7 +77,7 @@ namespace GalviZa
                 { return ds; }
                 else
                 {
-                    SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
+                    using SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
                     strConn.Open();
 
                     SqlCommand strCmd = new SqlCommand(SqlCommand, strConn);
@@ -104,7 +104,7 @@ namespace GalviZa
                 SqlConnection strConn = new SqlConnection(Utilities.ConnectionString);
                 strConn.Open();
                 SqlCommand strCmd = new SqlCommand(SqlCommand, strConn);
-                SqlDataReader functionReturnValue = strCmd.ExecuteReader();
+                SqlDataReader functionReturnValue = strCmd.ExecuteReader(CommandBehavior.CloseConnection);
                 return functionReturnValue;
             }
             catch (Exception er)
