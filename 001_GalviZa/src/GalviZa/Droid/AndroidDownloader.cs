@@ -37,9 +37,10 @@ namespace GalviZa.Droid
                 await webClient.DownloadFileTaskAsync(new Uri(url), Utilities.downloadedFile);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                if (OnFileDownloaded != null)
+                // A failed download (WebException) has already been reported by Completed.
+                if (OnFileDownloaded != null && !(ex is WebException))
                 {
                     OnFileDownloaded(this, new DownloadEventArgs(false));
                 }
