@@ -47,8 +47,8 @@ namespace GalviZa.Droid
             {
                 EditText edText = (EditText)v;
 
-                //Get Right Drawable Bounds
-                if (e.RawX >= ((edText.Right - edText.GetCompoundDrawables()[2].Bounds.Width())))
+                //Get Right Drawable Bounds, measured from the field's own left edge
+                if (e.GetX() >= ((edText.Width - edText.GetCompoundDrawables()[2].Bounds.Width())))
                 {
                     // A null transformation means the text is shown in plain form; both branches
                     // then move the cursor to the end.

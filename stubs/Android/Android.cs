@@ -497,9 +497,19 @@ namespace Android.Views
         public float RawX { get; private set; }
         public float RawY { get; private set; }
 
+        /// <summary>
+        /// X from the left edge of the view that gets the event; RawX stays on the screen.
+        /// </summary>
+        internal float X { get; set; }
+
+        public float GetX()
+        {
+            return X;
+        }
+
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState)
         {
-            return new MotionEvent { Action = action, RawX = x, RawY = y };
+            return new MotionEvent { Action = action, RawX = x, RawY = y, X = x };
         }
     }
 
@@ -517,17 +527,32 @@ namespace Android.Views
         public Drawable Background { get; set; }
 
         /// <summary>
-        /// Right edge in pixels; views fill the width of the phone's screen.
+        /// Left and right edges in the parent, in pixels; views fill the width of the phone's screen.
         /// </summary>
+        public int Left { get; set; }
         public int Right { get; set; } = 1080;
+
+        public int Width
+        {
+            get { return Right - Left; }
+        }
+
+        /// <summary>
+        /// Where the parent's left edge lies on the screen: 0 unless a test sets the parent off it.
+        /// </summary>
+        public int ParentLeftOnScreen { get; set; }
 
         public void SetOnTouchListener(IOnTouchListener listener)
         {
             touchListener = listener;
         }
 
+        /// <summary>
+        /// Takes a touch in screen coordinates and hands it on from the view's own left edge.
+        /// </summary>
         public bool DispatchTouchEvent(MotionEvent e)
         {
+            e.X = e.RawX - ParentLeftOnScreen - Left;
             return touchListener != null && touchListener.OnTouch(this, e);
         }
 

@@ -68,6 +68,11 @@ namespace GalviZa.Tests
                 Assert.False(Ui(() => field.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 10, 10, 0))));
                 Ui(() => field.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, field.Right - 1, 10, 0)));
                 Assert.Same(PasswordTransformationMethod.Instance, field.TransformationMethod);
+                // In a parent 40 px off the screen's left edge, a tap just left of the icon is the text's.
+                field.ParentLeftOnScreen = 40;
+                field.Right = 1000;
+                Assert.False(Ui(() => field.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 980, 10, 0))));
+                Assert.True(Ui(() => field.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, 1030, 10, 0))));
             }
         }
 
