@@ -17,6 +17,8 @@ namespace GalviZa.Droid
         protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
         {
             base.OnElementChanged(e);
+            if (e.OldElement != null)
+                e.OldElement.TextChanged -= OnEntryTextChanged;
             this.element = (CustomEntry)this.Element;
             // A non-empty Mask gets the border plus placeholder, keyboard and input shaping;
             // otherwise only the border.
@@ -80,6 +82,8 @@ namespace GalviZa.Droid
                     element.Keyboard = Keyboard.Default;
                 }
                 element.Placeholder = placeholder;
+                // Added once per element, however often the element changes.
+                element.TextChanged -= OnEntryTextChanged;
                 element.TextChanged += OnEntryTextChanged;
 
                 var drawables = new Drawable[] { border };
