@@ -55,14 +55,12 @@ namespace Xamarin.Essentials
 
         public static Task<string> GetAsync(string key)
         {
-            lock (values)
-                return Task.FromResult(values.TryGetValue(key, out string value) ? value : null);
+            return Task.FromResult(values.TryGetValue(key, out string value) ? value : null);
         }
 
         public static Task SetAsync(string key, string value)
         {
-            lock (values)
-                values[key] = value;
+            values[key] = value;
             return Task.CompletedTask;
         }
     }
