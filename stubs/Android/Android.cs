@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android and the Android support library: only the members that
-// 002_GalviZaDroid calls. Views and drawables keep what is set on them; nothing is drawn.
+// GalviZa.Droid calls. Views and drawables keep what is set on them; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
