@@ -14,7 +14,7 @@ namespace GalviZa
 {
     public partial class ExecutionPlan : ContentPage
     {
-        private DataTemplate CreateExecutionPlanItemTemplate()
+        private DataTemplate CreateFarmerItemTemplate()
         {
             return new DataTemplate(() =>
             {

@@ -234,7 +234,7 @@ namespace GalviZa
             try
             {
                 InitializeComponent();
-                FarmerDetail.ItemTemplate = CreateExecutionPlanItemTemplate();
+                FarmerDetail.ItemTemplate = CreateFarmerItemTemplate();
                 FranchiseeDetail.ItemTemplate = CreateFranchiseeItemTemplate();
                 FOFMDetail.ItemTemplate = CreateFOFMItemTemplate();
 
