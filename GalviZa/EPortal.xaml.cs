@@ -10,7 +10,7 @@ namespace GalviZa
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EPortal : ContentPage
     {
-        System.Collections.ObjectModel.ObservableCollection<CarouslView> lstImages;
+        System.Collections.ObjectModel.ObservableCollection<CarouselItem> lstImages;
         public EPortal()
         {
             try
@@ -118,10 +118,10 @@ namespace GalviZa
         private void LoadCarouselView()
         {
             // An empty advertisement list gives an empty carousel rather than an error.
-            lstImages = new System.Collections.ObjectModel.ObservableCollection<CarouslView>();
+            lstImages = new System.Collections.ObjectModel.ObservableCollection<CarouselItem>();
             for (int i = 0; i < Utilities.lstAdvertisement.Count; i++)
             {
-                lstImages.Add(new CarouslView
+                lstImages.Add(new CarouselItem
                 {
                     ImagePath = Utilities.lstAdvertisement[i]
                 });

@@ -79,7 +79,7 @@ namespace GalviZa.Account
             {
                 string sData = "";
                 var content = new StringContent(JsonConvert.SerializeObject(
-                                new AutRequest
+                                new AuthRequest
                                 {
                                     UserID = userID.Text,
                                     AuthCode = userPassword.Text,

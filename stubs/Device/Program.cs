@@ -344,7 +344,7 @@ static void WriteElement(StringBuilder sb, Element e, string name, string indent
                 + (map.VisibleRegion == null ? "" : "; region " + map.VisibleRegion.LatitudeDegrees.ToString("0.0000", CultureInfo.InvariantCulture) + " deg across") + "]";
             break;
         case CarouselView carousel:
-            line = "[carousel: " + string.Join(", ", (carousel.ItemsSource ?? new object[0]).Cast<global::CarouslView>().Select(c => Picture(c.ImagePath))) + "]";
+            line = "[carousel: " + string.Join(", ", (carousel.ItemsSource ?? new object[0]).Cast<global::CarouselItem>().Select(c => Picture(c.ImagePath))) + "]";
             break;
         case Image image when name != null:
             line = label + "[picture " + Picture(image.Source) + "]";

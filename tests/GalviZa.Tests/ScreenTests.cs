@@ -28,7 +28,7 @@ namespace GalviZa.Tests
                 var map = (Map)Named<Grid>(page, "grdMap").Children.Single();
                 Assert.Equal(74.3587, map.Pins.Single().Position.Longitude);
                 Assert.Equal(0.009, map.VisibleRegion.LatitudeDegrees, 3);
-                Assert.Equal(new[] { "ad1.png", "ad2.png" }, ((IEnumerable<CarouslView>)Named<CarouselView>(page, "ImageSlider").ItemsSource).Select(c => ((FileImageSource)c.ImagePath).File));
+                Assert.Equal(new[] { "ad1.png", "ad2.png" }, ((IEnumerable<CarouselItem>)Named<CarouselView>(page, "ImageSlider").ItemsSource).Select(c => ((FileImageSource)c.ImagePath).File));
                 var header = (HeaderContentView)Ui(() => ((Shell)Application.Current.MainPage).FlyoutHeader);
                 Assert.Equal(("Ali Raza", "E-1001"), (Named<Label>(header, "UserName").Text, Named<Label>(header, "EmployeeCode").Text));
             }

@@ -3,7 +3,7 @@ using System.Net.Http;
 
 namespace GalviZa
 {
-   public class AutRequest
+   public class AuthRequest
     {
         public string UserID { get; set; } = "";
         public string AuthCode { get; set; } = "";

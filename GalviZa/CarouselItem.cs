@@ -6,7 +6,7 @@ using System.ComponentModel;
 /// <summary>
 /// ImagePath holds an ImageSource, not a file path.
 /// </summary>
-public class CarouslView
+public class CarouselItem
 {
     public string Title { get; set; }
     public ImageSource ImagePath { get; set; }
