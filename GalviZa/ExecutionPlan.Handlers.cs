@@ -28,7 +28,7 @@ namespace GalviZa
         /// This is a full reset. It clears every field and list, and also resets the meeting type,
         /// farmer and territory pickers together with their remembered indexes.
         /// </summary>
-        private void ClearDoucment()
+        private void ClearDocument()
         {
            
             ScheduleID = 0;
@@ -92,7 +92,7 @@ namespace GalviZa
         }
 
         /// <summary>
-        /// This is the same as ClearDoucment, except the meeting type, farmer and territory pickers
+        /// This is the same as ClearDocument, except the meeting type, farmer and territory pickers
         /// and their remembered indexes keep their values.
         /// </summary>
         private void ClearTextField()

@@ -148,22 +148,22 @@ namespace GalviZa
 
                     // Copies the selected franchisees into new list entries, so the saved record
                     // does not share items with the on-screen list.
-                    List<clsFranchiseeDetail> clsFFranchiseeDetail = new List<clsFranchiseeDetail>();
+                    List<clsFranchiseeDetail> lstFranchisees = new List<clsFranchiseeDetail>();
                     for (int i = 0; i < lstFranchiseeDetail.Count(); i++)
                     {
-                        clsFFranchiseeDetail.Add(new clsFranchiseeDetail
+                        lstFranchisees.Add(new clsFranchiseeDetail
                         {
                             FranchiseeID = lstFranchiseeDetail[i].FranchiseeID,
                             FranchiseeName = lstFranchiseeDetail[i].FranchiseeName,
                         });
                     }
-                    MData.FranchiseeDetail = clsFFranchiseeDetail;
+                    MData.FranchiseeDetail = lstFranchisees;
 
 
-                    List<clsFarmerDetail> clsFFarmerDetail = new List<clsFarmerDetail>();
+                    List<clsFarmerDetail> lstFarmers = new List<clsFarmerDetail>();
                     for (int i = 0; i < lstFarmerDetail.Count(); i++)
                     {
-                        clsFFarmerDetail.Add(new clsFarmerDetail
+                        lstFarmers.Add(new clsFarmerDetail
                         {
                             FarmerName = lstFarmerDetail[i].FarmerName,
                             CNIC = lstFarmerDetail[i].CNIC,
@@ -174,7 +174,7 @@ namespace GalviZa
                             ScheduleID = 0
                         });
                     }
-                    MData.FarmerDetail = clsFFarmerDetail;
+                    MData.FarmerDetail = lstFarmers;
 
                     MData.Timestamp = CurrentLocation.Timestamp;
                     MData.Latitude = CurrentLocation.Latitude;
@@ -253,14 +253,14 @@ namespace GalviZa
                     MData.Remarks = Remarks.Text;
                     MData.ProblemDetail = ProblemDetail.Text;
 
-                    clsFarmerDetail FarmerDetail = new clsFarmerDetail();
-                    FarmerDetail.FarmerName = lstFarmerDetail[0].FarmerName;
-                    FarmerDetail.CNIC = lstFarmerDetail[0].CNIC;
-                    FarmerDetail.Mobile = lstFarmerDetail[0].Mobile;
-                    FarmerDetail.OwnedAcreage = lstFarmerDetail[0].OwnedAcreage;
-                    FarmerDetail.LeasedAcreage = lstFarmerDetail[0].LeasedAcreage;
-                    FarmerDetail.ScheduleID = lstFarmerDetail[0].ScheduleID;
-                    MData.FarmerDetail = FarmerDetail;
+                    clsFarmerDetail objFarmerDetail = new clsFarmerDetail();
+                    objFarmerDetail.FarmerName = lstFarmerDetail[0].FarmerName;
+                    objFarmerDetail.CNIC = lstFarmerDetail[0].CNIC;
+                    objFarmerDetail.Mobile = lstFarmerDetail[0].Mobile;
+                    objFarmerDetail.OwnedAcreage = lstFarmerDetail[0].OwnedAcreage;
+                    objFarmerDetail.LeasedAcreage = lstFarmerDetail[0].LeasedAcreage;
+                    objFarmerDetail.ScheduleID = lstFarmerDetail[0].ScheduleID;
+                    MData.FarmerDetail = objFarmerDetail;
 
                     clsFASQuestionnaire Q = new clsFASQuestionnaire();
                     Q.Q1 = CropName.Text;
@@ -339,16 +339,16 @@ namespace GalviZa
                     MData.Venu = Venu.Text;
                     MData.Remarks = Remarks.Text;
 
-                    List<clsFOFMDetail> clsFOFMDetail = new List<clsFOFMDetail>();
+                    List<clsFOFMDetail> lstFOFMs = new List<clsFOFMDetail>();
                     for (int i = 0; i < lstFOFMDetail.Count(); i++)
                     {
-                        clsFOFMDetail.Add(new clsFOFMDetail
+                        lstFOFMs.Add(new clsFOFMDetail
                         {
                             FOFMID = lstFOFMDetail[i].FOFMID,
                             FOFMName = lstFOFMDetail[i].FOFMName,
                         });
                     }
-                    MData.FOFMDetail = clsFOFMDetail;
+                    MData.FOFMDetail = lstFOFMs;
 
                     MData.Timestamp = CurrentLocation.Timestamp;
                     MData.Latitude = CurrentLocation.Latitude;
@@ -372,14 +372,14 @@ namespace GalviZa
                     MData.Remarks = Remarks.Text;
                     MData.ProblemDetail = ProblemDetail.Text;
 
-                    clsFarmerDetail FarmerDetail = new clsFarmerDetail();
-                    FarmerDetail.FarmerName = lstFarmerDetail[0].FarmerName;
-                    FarmerDetail.CNIC = lstFarmerDetail[0].CNIC;
-                    FarmerDetail.Mobile = lstFarmerDetail[0].Mobile;
-                    FarmerDetail.OwnedAcreage = lstFarmerDetail[0].OwnedAcreage;
-                    FarmerDetail.LeasedAcreage = lstFarmerDetail[0].LeasedAcreage;
-                    FarmerDetail.ScheduleID = lstFarmerDetail[0].ScheduleID;
-                    MData.FarmerDetail = FarmerDetail;
+                    clsFarmerDetail objFarmerDetail = new clsFarmerDetail();
+                    objFarmerDetail.FarmerName = lstFarmerDetail[0].FarmerName;
+                    objFarmerDetail.CNIC = lstFarmerDetail[0].CNIC;
+                    objFarmerDetail.Mobile = lstFarmerDetail[0].Mobile;
+                    objFarmerDetail.OwnedAcreage = lstFarmerDetail[0].OwnedAcreage;
+                    objFarmerDetail.LeasedAcreage = lstFarmerDetail[0].LeasedAcreage;
+                    objFarmerDetail.ScheduleID = lstFarmerDetail[0].ScheduleID;
+                    MData.FarmerDetail = objFarmerDetail;
 
                     if (Utilities.FindInArray(Utilities.strZoneDegID.Split(','), Settings.DesignationID) || Utilities.FindInArray(Utilities.strZoneEmpID.Split(','), Settings.EmployeeID))
                     {
@@ -419,10 +419,10 @@ namespace GalviZa
 
                     // Farmer rows for these types are saved with ScheduleID 0 and no InvitedBy
                     // value.
-                    List<clsFarmerDetail> clsFFarmerDetail = new List<clsFarmerDetail>();
+                    List<clsFarmerDetail> lstFarmers = new List<clsFarmerDetail>();
                     for (int i = 0; i < lstFarmerDetail.Count(); i++)
                     {
-                        clsFFarmerDetail.Add(new clsFarmerDetail
+                        lstFarmers.Add(new clsFarmerDetail
                         {
                             FarmerName = lstFarmerDetail[i].FarmerName,
                             CNIC = lstFarmerDetail[i].CNIC,
@@ -432,7 +432,7 @@ namespace GalviZa
                             ScheduleID = 0
                         });
                     }
-                    MData.FarmerDetail = clsFFarmerDetail;
+                    MData.FarmerDetail = lstFarmers;
 
                     MData.FarmerCount = Convert.ToInt32(FarmerCount.Text);
                     MData.Timestamp = CurrentLocation.Timestamp;
@@ -443,7 +443,7 @@ namespace GalviZa
 
                 // The form is cleared only after a successful write, so input stays on screen when
                 // a check fails or an exception occurs.
-                ClearDoucment();
+                ClearDocument();
                 PopupNavigation.Instance.PushAsync(new Popup("success", "Data save successfully", false), true);
             }
             catch (Exception ex)

@@ -72,12 +72,12 @@ namespace GalviZa
                 lstM_H_ProfileMeetingData = new List<clsFarmerMeeting>();
                 lstFOFMMeetingData = new List<clsFarmerMeeting>();
 
-                string filenContent = "";
+                string fileContent = "";
                 #region "Fetch Data"
-                filenContent = Utilities.ReadFile(Utilities.fileSchedule);
-                if (filenContent != "")
+                fileContent = Utilities.ReadFile(Utilities.fileSchedule);
+                if (fileContent != "")
                 {
-                    var lnArr = filenContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+                    var lnArr = fileContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
                     for (var i = 0; i < lnArr.Count(); i++)
                     {
                         if (lnArr[i] != "")
@@ -91,10 +91,10 @@ namespace GalviZa
                         }
                     }
                 }
-                filenContent = Utilities.ReadFile(Utilities.fileFASMeeting);
-                if (filenContent != "")
+                fileContent = Utilities.ReadFile(Utilities.fileFASMeeting);
+                if (fileContent != "")
                 {
-                    var lnArr = filenContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+                    var lnArr = fileContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
                     for (var i = 0; i < lnArr.Count(); i++)
                     {
                         if (lnArr[i] != "")
@@ -108,10 +108,10 @@ namespace GalviZa
                         }
                     }
                 }
-                filenContent = Utilities.ReadFile(Utilities.fileFarmerMeeting);
-                if (filenContent != "")
+                fileContent = Utilities.ReadFile(Utilities.fileFarmerMeeting);
+                if (fileContent != "")
                 {
-                    var lnArr = filenContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+                    var lnArr = fileContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
                     for (var i = 0; i < lnArr.Count(); i++)
                     {
                         if (lnArr[i] != "")
@@ -125,10 +125,10 @@ namespace GalviZa
                         }
                     }
                 }
-                filenContent = Utilities.ReadFile(Utilities.fileDemoMeeting);
-                if (filenContent != "")
+                fileContent = Utilities.ReadFile(Utilities.fileDemoMeeting);
+                if (fileContent != "")
                 {
-                    var lnArr = filenContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+                    var lnArr = fileContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
                     for (var i = 0; i < lnArr.Count(); i++)
                     {
                         if (lnArr[i] != "")
@@ -142,10 +142,10 @@ namespace GalviZa
                         }
                     }
                 }
-                filenContent = Utilities.ReadFile(Utilities.fileM_H_ProfileMeeting);
-                if (filenContent != "")
+                fileContent = Utilities.ReadFile(Utilities.fileM_H_ProfileMeeting);
+                if (fileContent != "")
                 {
-                    var lnArr = filenContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+                    var lnArr = fileContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
                     for (var i = 0; i < lnArr.Count(); i++)
                     {
                         if (lnArr[i] != "")
@@ -159,10 +159,10 @@ namespace GalviZa
                         }
                     }
                 }
-                filenContent = Utilities.ReadFile(Utilities.fileFOFMMeeting);
-                if (filenContent != "")
+                fileContent = Utilities.ReadFile(Utilities.fileFOFMMeeting);
+                if (fileContent != "")
                 {
-                    var lnArr = filenContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+                    var lnArr = fileContent.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
                     for (var i = 0; i < lnArr.Count(); i++)
                     {
                         if (lnArr[i] != "")
@@ -242,7 +242,7 @@ namespace GalviZa
                 if (lstM_H_ProfileMeetingData.Count() > 0)
                     await M_H_ProfileMeetingData();
                 if (lstFOFMMeetingData.Count() > 0)
-                    await FOFMMeetingMeetingData();
+                    await FOFMMeetingData();
 
                 await PushDataCompleted();
 
@@ -745,7 +745,7 @@ namespace GalviZa
                 throw ex;
             }
         }
-        private async Task FOFMMeetingMeetingData()
+        private async Task FOFMMeetingData()
         {
             try
             {

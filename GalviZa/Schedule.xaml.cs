@@ -232,10 +232,10 @@ namespace GalviZa
         {
             try
             {
-                var selectedIndex = (sender as Picker);
-                if (selectedIndex.SelectedItem != null)
+                var picker = sender as Picker;
+                if (picker.SelectedItem != null)
                 {
-                    FMP selectedItemValues = (FMP)(selectedIndex.SelectedItem);
+                    FMP selectedItemValues = (FMP)picker.SelectedItem;
                 }
             }
             catch (Exception ex) { Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Common.Popup("exception", ex.Message)); }
@@ -244,10 +244,10 @@ namespace GalviZa
         {
             try
             {
-                var selectedIndex = (sender as Picker);
-                if (selectedIndex.SelectedItem != null)
+                var picker = sender as Picker;
+                if (picker.SelectedItem != null)
                 {
-                    FMP selectedItemValues = (FMP)(selectedIndex.SelectedItem);
+                    FMP selectedItemValues = (FMP)picker.SelectedItem;
                     // The selected ID is a ZoneID or a TerritoryID depending on which branch
                     // Territory() took. With the placeholder (ID 0) the pickers are filled with
                     // only the placeholder, unless some rows carry ID 0.
@@ -262,10 +262,10 @@ namespace GalviZa
         {
             try
             {
-                var selectedIndex = (sender as Picker);
-                if (selectedIndex.SelectedItem != null)
+                var picker = sender as Picker;
+                if (picker.SelectedItem != null)
                 {
-                    FMP selectedItemValues = (FMP)(selectedIndex.SelectedItem);
+                    FMP selectedItemValues = (FMP)picker.SelectedItem;
                 }
             }
             catch (Exception ex) { Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Common.Popup("exception", ex.Message)); }
@@ -274,10 +274,10 @@ namespace GalviZa
         {
             try
             {
-                var selectedIndex = (sender as Picker);
-                if (selectedIndex.SelectedItem != null)
+                var picker = sender as Picker;
+                if (picker.SelectedItem != null)
                 {
-                    object selectedItemIndex = (object)selectedIndex.SelectedItem;
+                    object selectedItemIndex = (object)picker.SelectedItem;
                     FMP selectedItemValues = (FMP)selectedItemIndex;
 
                     // The search runs over all farmer data by farmerID, not just the filtered

@@ -447,7 +447,7 @@ namespace GalviZa
         {
             get
             {
-                return AppSettings.GetValueOrDefault("rightsLocation", strSettingsDefault1);
+                return AppSettings.GetValueOrDefault("rightsLocation", strRightsDefault);
             }
             set
             {
@@ -460,7 +460,7 @@ namespace GalviZa
         {
             get
             {
-                return AppSettings.GetValueOrDefault("rightsRegion", strSettingsDefault1);
+                return AppSettings.GetValueOrDefault("rightsRegion", strRightsDefault);
             }
             set
             {
@@ -473,7 +473,7 @@ namespace GalviZa
         {
             get
             {
-                return AppSettings.GetValueOrDefault("rightsZone", strSettingsDefault1);
+                return AppSettings.GetValueOrDefault("rightsZone", strRightsDefault);
             }
             set
             {
@@ -485,7 +485,7 @@ namespace GalviZa
         {
             get
             {
-                return AppSettings.GetValueOrDefault("rightsTerritory", strSettingsDefault1);
+                return AppSettings.GetValueOrDefault("rightsTerritory", strRightsDefault);
             }
             set
             {
@@ -508,7 +508,7 @@ namespace GalviZa
 
 
         private static readonly string strSettingsDefault = string.Empty;
-        private static readonly string strSettingsDefault1 = "-1" ;
+        private static readonly string strRightsDefault = "-1" ;
         private static readonly bool boolSettingsDefault = false;
     }
 }

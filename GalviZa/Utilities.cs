@@ -30,7 +30,7 @@ namespace GalviZa
         public static string ConnectionString = "Data Source=erp-sql;Initial Catalog=ERP;Integrated Security=False;";
         public static bool bolIsRDLC = false;
         // Employee IDs that hold master rights.
-        public static string[] sArrSpecialReights = new string[] { };
+        public static string[] sArrSpecialRights = new string[] { };
         // Comma separated ID lists; replaced from the server by SetGlobalIDs.
         public static string strZoneDegID = "-1";
         public static string strTerrDegID = "-1";

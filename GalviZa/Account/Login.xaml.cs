@@ -283,7 +283,7 @@ namespace GalviZa.Account
 
                                     if (Settings.isHR == true)
                                     {
-                                        if (Utilities.sArrSpecialReights.Contains(Settings.EmployeeID))
+                                        if (Utilities.sArrSpecialRights.Contains(Settings.EmployeeID))
                                         {
                                             Loader_Dialog(false);
                                             PopupNavigation.Instance.PushAsync(new Common.Popup("stop", "Invalid login attempt."), true);
@@ -339,7 +339,7 @@ namespace GalviZa.Account
 
                                     int intSub = Convert.ToInt32(Utilities.WithParameters(DBContext.ExecQrySclrERP, "Select count(EmployeeID)EmployeeID from tblHrEmpInfo where InActive <> 1 And FOFM <> 1 And  ReportingEmpID = @EmployeeID", pUser));
 
-                                    if (Settings.isSpecialLogin || Settings.isHR || Utilities.sArrSpecialReights.Contains(Settings.EmployeeID))
+                                    if (Settings.isSpecialLogin || Settings.isHR || Utilities.sArrSpecialRights.Contains(Settings.EmployeeID))
                                     {
                                         Settings.MasterRights = true;
                                     }
