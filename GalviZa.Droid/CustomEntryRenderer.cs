@@ -49,7 +49,6 @@ namespace GalviZa.Droid
                 bool containsText = false;
                 bool containsNumber = false;
                 string placeholder = "";
-                int index = 0;
                 char[] chars = element.Mask.ToCharArray();
                 foreach (char ch in chars)
                 {
@@ -69,7 +68,6 @@ namespace GalviZa.Droid
                         }
                         placeholder += "_";
                     }
-                    index++;
                 }
                 // Numeric keyboard only when the mask has digits and no ASCII letters; "999-99" is
                 // numeric, "AA-99" is not.
@@ -112,7 +110,7 @@ namespace GalviZa.Droid
                 // handler again; finally reattaches it even on failure.
                 customEntry.TextChanged -= OnEntryTextChanged;
 
-                bool containsOnlyText = true;
+                bool containsOnlyNumbers = true;
                 int index = 0;
                 string mask = customEntry.Mask;
                 string value = customEntry.Text.Replace("-", "");
@@ -134,7 +132,7 @@ namespace GalviZa.Droid
                         }
                         if (!char.IsNumber(valueArray[index]))
                         {
-                            containsOnlyText = false;
+                            containsOnlyNumbers = false;
                         }
                         index++;
                     }
@@ -142,7 +140,7 @@ namespace GalviZa.Droid
                 value = "";
                 // A non-digit at a checked position removes the last typed character: mask "999"
                 // with "12a" becomes "12".
-                if (!containsOnlyText)
+                if (!containsOnlyNumbers)
                 {
                     for (int i = 0; i < valueArray.Length - 1; i++)
                     {

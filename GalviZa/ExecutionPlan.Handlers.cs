@@ -794,7 +794,7 @@ namespace GalviZa
                     FOFMID = PickerValues(pkrFOFM).FOFMID
                 });
                 FOFMDetail.ItemsSource = null;
-                FOFMDetail.ItemsSource = (List<FMP>)lstFOFMDetail;
+                FOFMDetail.ItemsSource = lstFOFMDetail;
                 pkrFOFM.SelectedIndex = 0;
             }
             catch (Exception ex)

@@ -408,7 +408,7 @@ namespace GalviZa
                     Utilities.SqlString = Utilities.SqlString + "'app',";
                     Utilities.SqlString = Utilities.SqlString + "GETDATE(),";
                     Utilities.SqlString = Utilities.SqlString + "1,";
-                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo.ToString() + "'";
+                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo + "'";
                     Utilities.SqlString = Utilities.SqlString + ")";
                     DBContext.ExecQryERP(Utilities.SqlString);
                     lstFASMeetingData[j].isSent = 1;
@@ -454,7 +454,7 @@ namespace GalviZa
 
                     string fmpNo = getFMPno(Convert.ToDateTime(lstFarmerMeetingData[j].ExecutionDate));
                     Utilities.SqlString = "insert into tblFMP(FMPNo,fmpStatus,rgnID,znID,trID,Orginzer,Period,fmpDate,Time,Venue,Remarks,Arrangements,cBy,cDate,HostName,HostCNIC,HostPhone,FMPImages,MeetingType,issues,arrngmntProb,Supervisor,mhpFarmerCount)Values(";
-                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo.ToString() + "',";
+                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo + "',";
                     Utilities.SqlString = Utilities.SqlString + "1,";
                     Utilities.SqlString = Utilities.SqlString + lstFarmerMeetingData[j].RegionID.ToString() + ",";
                     Utilities.SqlString = Utilities.SqlString + lstFarmerMeetingData[j].ZoneID.ToString() + ",";
@@ -515,7 +515,7 @@ namespace GalviZa
                     Utilities.SqlString = Utilities.SqlString + "'app',";
                     Utilities.SqlString = Utilities.SqlString + "GETDATE(),";
                     Utilities.SqlString = Utilities.SqlString + "1,";
-                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo.ToString() + "'";
+                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo + "'";
                     Utilities.SqlString = Utilities.SqlString + ")";
                     DBContext.ExecQryERP(Utilities.SqlString);
                     lstFarmerMeetingData[j].isSent = 1;
@@ -614,7 +614,7 @@ namespace GalviZa
                     Utilities.SqlString = Utilities.SqlString + "'app',";
                     Utilities.SqlString = Utilities.SqlString + "GETDATE(),";
                     Utilities.SqlString = Utilities.SqlString + "1,";
-                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo.ToString() + "'";
+                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo + "'";
                     Utilities.SqlString = Utilities.SqlString + ")";
                     DBContext.ExecQryERP(Utilities.SqlString);
                     lstDemoMeetingData[j].isSent = 1;
@@ -660,7 +660,7 @@ namespace GalviZa
 
                     string fmpNo = getFMPno(Convert.ToDateTime(lstM_H_ProfileMeetingData[j].ExecutionDate));
                     Utilities.SqlString = "insert into tblFMP(FMPNo,fmpStatus,rgnID,znID,trID,Orginzer,Period,fmpDate,Time,Venue,Remarks,Arrangements,cBy,cDate,HostName,HostCNIC,HostPhone,FMPImages,MeetingType,issues,arrngmntProb,Supervisor,mhpFarmerCount)Values(";
-                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo.ToString() + "',";
+                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo + "',";
                     Utilities.SqlString = Utilities.SqlString + "1,";
                     Utilities.SqlString = Utilities.SqlString + lstM_H_ProfileMeetingData[j].RegionID.ToString() + ",";
                     Utilities.SqlString = Utilities.SqlString + lstM_H_ProfileMeetingData[j].ZoneID.ToString() + ",";
@@ -715,7 +715,7 @@ namespace GalviZa
                     Utilities.SqlString = Utilities.SqlString + "'app',";
                     Utilities.SqlString = Utilities.SqlString + "GETDATE(),";
                     Utilities.SqlString = Utilities.SqlString + "1,";
-                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo.ToString() + "'";
+                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo + "'";
                     Utilities.SqlString = Utilities.SqlString + ")";
                     DBContext.ExecQryERP(Utilities.SqlString);
                     lstM_H_ProfileMeetingData[j].isSent = 1;
@@ -761,7 +761,7 @@ namespace GalviZa
 
                     string fmpNo = getFMPno(Convert.ToDateTime(lstFOFMMeetingData[j].ExecutionDate));
                     Utilities.SqlString = "insert into tblFMP(FMPNo,fmpStatus,rgnID,znID,trID,Orginzer,Period,fmpDate,Time,Venue,Remarks,Arrangements,cBy,cDate,HostName,HostCNIC,HostPhone,FMPImages,MeetingType,issues,arrngmntProb,Supervisor,mhpFarmerCount)Values(";
-                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo.ToString() + "',";
+                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo + "',";
                     Utilities.SqlString = Utilities.SqlString + "1,";
                     Utilities.SqlString = Utilities.SqlString + lstFOFMMeetingData[j].RegionID.ToString() + ",";
                     Utilities.SqlString = Utilities.SqlString + lstFOFMMeetingData[j].ZoneID.ToString() + ",";
@@ -806,7 +806,7 @@ namespace GalviZa
                     Utilities.SqlString = Utilities.SqlString + "'app',";
                     Utilities.SqlString = Utilities.SqlString + "GETDATE(),";
                     Utilities.SqlString = Utilities.SqlString + "1,";
-                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo.ToString() + "'";
+                    Utilities.SqlString = Utilities.SqlString + "'" + fmpNo + "'";
                     Utilities.SqlString = Utilities.SqlString + ")";
                     DBContext.ExecQryERP(Utilities.SqlString);
                     lstFOFMMeetingData[j].isSent = 1;
@@ -892,8 +892,7 @@ namespace GalviZa
                 }
 
                 string ch = Microsoft.VisualBasic.Strings.ChrW(asci).ToString();
-                NewNumber = "FMP-" + ch + "" + iMonth + "" + Convert.ToString(Convert.ToInt32(NewNumber).ToString("00000"));
-                NewNumber = NewNumber.ToString();
+                NewNumber = "FMP-" + ch + iMonth + Convert.ToInt32(NewNumber).ToString("00000");
                 return NewNumber;
             }
             catch (Exception ex)

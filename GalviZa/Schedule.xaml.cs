@@ -277,8 +277,7 @@ namespace GalviZa
                 var picker = sender as Picker;
                 if (picker.SelectedItem != null)
                 {
-                    object selectedItemIndex = (object)picker.SelectedItem;
-                    FMP selectedItemValues = (FMP)selectedItemIndex;
+                    FMP selectedItemValues = (FMP)picker.SelectedItem;
 
                     // The search runs over all farmer data by farmerID, not just the filtered
                     // list. If no row is found, the name and phone are cleared, so a stale phone
@@ -335,14 +334,14 @@ namespace GalviZa
                 ScheduleData.Add(new FMP
                 {
                     EntryID = ScheduleData.Count(),
-                    MeetingID = Convert.ToInt32((pkrMeetinType.SelectedItem as FMP).MeetingID),
+                    MeetingID = (pkrMeetinType.SelectedItem as FMP).MeetingID,
                     MeetingName = (pkrMeetinType.SelectedItem as FMP).MeetingName,
-                    TerritoryID = Convert.ToInt32((pkrTerritory.SelectedItem as FMP).TerritoryID),
+                    TerritoryID = (pkrTerritory.SelectedItem as FMP).TerritoryID,
                     TerritoryName = (pkrTerritory.SelectedItem as FMP).TerritoryName,
-                    FarmerID = ((pkrFarmer.SelectedItem as FMP).FarmerID),
+                    FarmerID = (pkrFarmer.SelectedItem as FMP).FarmerID,
                     FarmerName = strFarmerName,
                     Mobile = FarmerPhone.Text,
-                    EmployeeID = Convert.ToInt32((pkrEmployee.SelectedItem as FMP).EmployeeID),
+                    EmployeeID = (pkrEmployee.SelectedItem as FMP).EmployeeID,
                     EmployeeName = (pkrEmployee.SelectedItem as FMP).EmployeeName,
                     Date = ScheduleDate.Date.ToString("dd-MMM-yyyy"),
                     Time = Utilities.ConvertTime24_12(ScheduleTime.Time.ToString()),
